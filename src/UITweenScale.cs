@@ -1,0 +1,121 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using FENVEVEX;
+
+	[AddComponentMenu("FENVEVEX/公用函数/缩放动画UITweenScale")]
+    public class UITweenScale : MonoBehaviour
+    {
+        //播放方式
+        public TweenType playType;
+        public Vector3 tagetScale;
+        public bool finishDestroy;
+        //initall
+        private Vector3 oldscale;
+        private Vector3 beginscale;
+        private Vector3 end_scale;
+        //曲线
+        public AnimationCurve curve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+        [Range(0f, 2f)]
+        public float Speed = 0.5f;
+        private bool isbegin = false;
+
+        public bool IgnoreTimeScale = true;
+        private float curveSpeed;
+        private float timeSpeed = 0f;
+        private float pingpangDirection = 1f;
+        void Awake()
+        {
+            oldscale = transform.localScale;
+        }
+        //为了实现 activeInHierarchy = false 重复执行
+        void OnEnable()
+        {
+            isbegin = false;
+            Play();
+        }
+        //为了实现 activeInHierarchy = false 重复执行
+        public void Play()
+        {
+            if (isbegin)
+                return;
+
+            beginscale = oldscale;
+            end_scale = tagetScale * curve.keys[curve.length - 1].value;
+            ResetToStart();
+            isbegin = true;
+        }
+
+        void Update()
+        {
+            //未开始播放
+            if (!isbegin)
+                return;
+
+            switch (playType)
+            {
+                //单次播放停止
+                case TweenType.once:
+                    {
+                        if (curveSpeed != curve.keys[curve.length - 1].value)
+                        {
+                            if (IgnoreTimeScale)
+                                timeSpeed += Time.unscaledDeltaTime;
+                            else
+                            timeSpeed += Time.deltaTime;
+                            curveSpeed = curve.Evaluate(timeSpeed * Speed);
+                            transform.localScale = beginscale + (tagetScale - beginscale) * curveSpeed;
+                        }
+                        else
+                        {
+                            isbegin = false;
+                            if (finishDestroy)
+                            {
+                                Destroy(gameObject);
+                            }
+                        }
+                        break;
+                    }
+                //循环播放
+                case TweenType.loop:
+                    {
+                        if (IgnoreTimeScale)
+                            timeSpeed += Time.unscaledDeltaTime;
+                        else
+                        timeSpeed += Time.deltaTime;
+                        curveSpeed = curve.Evaluate(timeSpeed * Speed);
+                        transform.localScale = beginscale + (tagetScale - beginscale) * curveSpeed;
+                        if (curveSpeed == curve.keys[curve.length - 1].value)
+                        {
+                            ResetToStart();
+                        }
+                        break;
+                    }
+                //乒乓播放
+                case TweenType.pingPang:
+                    {
+                        if (IgnoreTimeScale)
+                            timeSpeed += pingpangDirection*Time.unscaledDeltaTime;
+                        else
+                            timeSpeed += pingpangDirection*Time.deltaTime;
+                        curveSpeed = curve.Evaluate(timeSpeed * Speed);
+                        transform.localScale = beginscale + (tagetScale - beginscale) * curveSpeed;
+                        if (curveSpeed == curve.keys[curve.length - 1].value)
+                        {
+                            pingpangDirection = -1f;
+                        }
+                        else if (curveSpeed == curve.keys[0].value)
+                        {
+                            pingpangDirection = 1f;
+                        }
+                        break;
+                    }
+            }
+        }
+        public void ResetToStart()
+        {
+            transform.localScale = oldscale;
+            curveSpeed = 0f;
+            timeSpeed = 0f;
+        }
+    }
