@@ -82,7 +82,7 @@ public class GameCentreInit : MonoBehaviour
         Debug.Log(" SetNextAssetInitID  m_enAssetInitID: " + (int)m_enAssetInitID);
         // Clearing the flag lets the next Update begin the folder just selected.
         m_bInProcess = false;
-        if (m_enAssetInitID == AssetInitID.AssetInitID_Default)
+        if (m_enAssetInitID == AssetInitID.AssetInitID_None)
         {
             m_enAssetInitID = AssetInitID.AssetInitID_Hall;
         }

@@ -16,7 +16,7 @@ namespace FENVEVEX
         /// <summary>
         /// Does nothing when no subscriber is registered.
         /// </summary>
-        public static void MessageHashDistribute(UIButtonType type, object[] h)
+        public static void MessageHashDistribute(UIButtonType type, params object[] h)
         {
             if (HashListener != null)
             {

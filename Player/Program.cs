@@ -1,0 +1,34 @@
+// The start: sets the stand-in engine up as the device would be, points the code's server settings
+// at the options, builds the scene and runs frames until the app quits or the time limit passes.
+// Options: --root <folder holding Assets/> --persistent <writable folder>
+//          --version-server <host:port> --resource-url <url ending in /> --time-limit <seconds>
+using System;
+using System.IO;
+using UnityEngine;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        string root = Directory.GetCurrentDirectory();
+        string persistent = Path.Combine(root, "persistent");
+        float timeLimit = 60;
+        for (int i = 0; i + 1 < args.Length; i += 2)
+        {
+            switch (args[i])
+            {
+                case "--root": root = Path.GetFullPath(args[i + 1]); break;
+                case "--persistent": persistent = Path.GetFullPath(args[i + 1]); break;
+                case "--version-server": GameCentreUpdate.urlUpdateSvrArray[GameCentreUpdate.s_nURLEnviroment] = args[i + 1]; break;
+                case "--resource-url": GameCentreUpdate.urlArray[GameCentreUpdate.s_nURLEnviroment] = args[i + 1]; break;
+                case "--time-limit": timeLimit = float.Parse(args[i + 1]); break;
+                default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
+            }
+        }
+        StandIn.DataRoot = root;
+        StandIn.PersistentDataPath = persistent;
+        SceneBuilder.Build();
+        StandIn.Run(timeLimit);
+        return 0;
+    }
+}

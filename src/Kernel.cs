@@ -1,0 +1,3 @@
+// Namespaces that only `using` lines name.
+namespace Kernel { }
+namespace Message { }

@@ -1,0 +1,3 @@
+// Temporary placeholders while the stand-in is written; each line goes when its real type lands.
+namespace UnityEngine {
+}
