@@ -5,6 +5,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class Program
 {
@@ -28,7 +29,34 @@ public static class Program
         StandIn.DataRoot = root;
         StandIn.PersistentDataPath = persistent;
         SceneBuilder.Build();
-        StandIn.Run(timeLimit);
+        StandIn.Run(timeLimit, () =>
+        {
+            Watch();
+            return false;
+        });
         return 0;
+    }
+
+    static string s_shown = string.Empty;
+
+    // What a person would see: the panels under panel_center and the Loading panel's progress.
+    static void Watch()
+    {
+        GameObject center = GameObject.Find("UIS/Canvas/Panel/panel_center");
+        string shown = string.Empty;
+        for (int i = 0; center != null && i < center.transform.childCount; i++)
+        {
+            Transform child = center.transform.GetChild(i);
+            if (child.gameObject.activeSelf)
+            {
+                Text progress = child.name == "Loading" ? child.Find("progress").GetComponent<Text>() : null;
+                shown += " " + child.name + (progress != null ? " " + progress.text : string.Empty);
+            }
+        }
+        if (shown != s_shown)
+        {
+            s_shown = shown;
+            Debug.Log("[screen] panel_center:" + shown);
+        }
     }
 }

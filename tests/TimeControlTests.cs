@@ -25,6 +25,7 @@ public class TimeControlTests
         tc.AddTick(removed, 0.1f);
         tc.RemoveTick(removed);
 
+        StandIn.Step();
         float start = Time.time;
         while (Time.time - start < 0.3f)
         {

@@ -1,0 +1,82 @@
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[Collection("Scene")]
+public class BootTests
+{
+    readonly SceneFixture scene;
+
+    public BootTests(SceneFixture scene)
+    {
+        this.scene = scene;
+    }
+
+    [Fact]
+    public void BootReachesLuaStartThroughTheVersionCheck()
+    {
+        string log = scene.Log;
+        Assert.Contains("版本服务器返回 BigVersion= 1  AssetsVersion= 1", log);
+        Assert.Contains("APKVersion 版本一致无需更新", log);
+        Assert.Contains("CompareVersion m_listFileCount: 0", log);
+        Assert.True(log.IndexOf("LoadAssets:") < log.IndexOf("GcMain Start"));
+        Assert.True(File.Exists(Path.Combine(scene.Persistent, "1", "AssetsList.ini")));
+        Assert.True(File.Exists(Path.Combine(scene.Persistent, "1", "lua", "gc", "gcmain.lua")));
+        Assert.True(File.Exists(Path.Combine(scene.Persistent, "adv.jpg")) || scene.RunUntil(() => File.Exists(Path.Combine(scene.Persistent, "adv.jpg"))));
+        // The Loading panel is gone once Lua has started.
+        Assert.Null(GameObject.Find("UIS/Canvas/Panel/panel_center/Loading"));
+    }
+
+    [Fact]
+    public void FoldersAreCopiedHallFirstWithHalfTheBarEach()
+    {
+        string log = scene.Log;
+        Assert.True(log.IndexOf("1===GetManifestFileInAsset") < log.IndexOf("119===GetManifestFileInAsset"));
+        Assert.True(File.Exists(Path.Combine(scene.Persistent, "119", "luascripts.u3d")));
+        Assert.False(File.Exists(Path.Combine(scene.Persistent, "1", "basic_uis")));
+        // The copy phase: the hall's three files fill the first half, the game's the second.
+        float[] copying = scene.BootProgress.TakeWhile(p => p < 1).Where(p => p > 0.01f).Distinct().ToArray();
+        Assert.Contains(copying, p => p > 0.16f && p < 0.17f);
+        Assert.Contains(0.5f, copying);
+        Assert.Equal(copying.OrderBy(p => p), copying);
+    }
+
+    [Fact]
+    public void PoolHandsOutAnIdleCopyByNameAndClonesTheTemplateOtherwise()
+    {
+        GameObject template = new GameObject("pool_item", typeof(RectTransform));
+        PackageManager.InitObj(template);
+        RectTransform first = PackageManager.Getobj("pool_item");
+        Assert.NotSame(template.transform, first);
+        Assert.Equal("pool_item", first.name);
+        RectTransform second = PackageManager.Getobj("pool_item");
+        Assert.NotSame(first, second);
+        first.gameObject.SetActive(false);
+        Assert.Same(first, PackageManager.Getobj("pool_item"));
+        Assert.Null(PackageManager.Getobj("no_such_item"));
+    }
+
+    [Fact]
+    public void WithoutTheVersionServerTheBootFallsBackAndStillStartsLua()
+    {
+        string root = Path.Combine(scene.Root, "fallback");
+        SceneFixture.CopyFolder(Path.Combine(SceneFixture.RepoRoot, "Assets"), Path.Combine(root, "Assets"));
+        string player = Path.Combine(Path.GetDirectoryName(typeof(SceneBuilder).Assembly.Location), "Player.dll");
+        ProcessStartInfo start = new ProcessStartInfo("dotnet");
+        foreach (string arg in new[] { player, "--root", root, "--persistent", Path.Combine(root, "persistent"),
+            "--version-server", "127.0.0.1:1", "--resource-url", scene.ResourceUrl, "--time-limit", "15" })
+        {
+            start.ArgumentList.Add(arg);
+        }
+        start.RedirectStandardOutput = true;
+        using (Process process = Process.Start(start))
+        {
+            string output = process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
+            Assert.Contains("获取服务器版本信息失败", output);
+            Assert.Contains("GcMain Start", output);
+        }
+    }
+}
