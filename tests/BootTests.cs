@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -15,14 +14,17 @@ public class BootTests
     }
 
     [Fact]
-    public void BootReachesLuaStartThroughTheVersionCheck()
+    public void BootHotUpdatesOnlyTheChangedFileAndRunsItsScript()
     {
         string log = scene.Log;
-        Assert.Contains("版本服务器返回 BigVersion= 1  AssetsVersion= 1", log);
+        string served = Path.Combine(scene.Root, "UpdateServer", "1", "Android");
+        Assert.Contains("版本服务器返回 BigVersion= 1  AssetsVersion= 2", log);
         Assert.Contains("APKVersion 版本一致无需更新", log);
-        Assert.Contains("CompareVersion m_listFileCount: 0", log);
-        Assert.True(log.IndexOf("LoadAssets:") < log.IndexOf("GcMain Start"));
-        Assert.True(File.Exists(Path.Combine(scene.Persistent, "1", "AssetsList.ini")));
+        Assert.Contains("CompareVersion m_listFileCount: 1", log);
+        Assert.Contains("DownLoadRes: _luascripts_2", log);
+        Assert.Equal(File.ReadAllBytes(Path.Combine(served, "_luascripts_2")), File.ReadAllBytes(Path.Combine(scene.Persistent, "1", "_luascripts")));
+        Assert.Equal(File.ReadAllText(Path.Combine(served, "AssetsList_2.ini")), File.ReadAllText(Path.Combine(scene.Persistent, "1", "AssetsList.ini")));
+        Assert.True(log.IndexOf("LoadAssets:") < log.IndexOf("GcMain Start (hot update 2)"));
         Assert.True(File.Exists(Path.Combine(scene.Persistent, "1", "lua", "gc", "gcmain.lua")));
         Assert.True(File.Exists(Path.Combine(scene.Persistent, "adv.jpg")) || scene.RunUntil(() => File.Exists(Path.Combine(scene.Persistent, "adv.jpg"))));
         // The Loading panel is gone once Lua has started.
@@ -63,20 +65,8 @@ public class BootTests
     {
         string root = Path.Combine(scene.Root, "fallback");
         SceneFixture.CopyFolder(Path.Combine(SceneFixture.RepoRoot, "Assets"), Path.Combine(root, "Assets"));
-        string player = Path.Combine(Path.GetDirectoryName(typeof(SceneBuilder).Assembly.Location), "Player.dll");
-        ProcessStartInfo start = new ProcessStartInfo("dotnet");
-        foreach (string arg in new[] { player, "--root", root, "--persistent", Path.Combine(root, "persistent"),
-            "--version-server", "127.0.0.1:1", "--resource-url", scene.ResourceUrl, "--time-limit", "15" })
-        {
-            start.ArgumentList.Add(arg);
-        }
-        start.RedirectStandardOutput = true;
-        using (Process process = Process.Start(start))
-        {
-            string output = process.StandardOutput.ReadToEnd();
-            process.WaitForExit();
-            Assert.Contains("获取服务器版本信息失败", output);
-            Assert.Contains("GcMain Start", output);
-        }
+        string output = SceneFixture.RunPlayer(root, "127.0.0.1:1", scene.ResourceUrl, 15);
+        Assert.Contains("获取服务器版本信息失败", output);
+        Assert.Contains("GcMain Start: hall", output);
     }
 }

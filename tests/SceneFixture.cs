@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Text;
 using UnityEngine;
@@ -19,8 +20,9 @@ public class SceneFixture : IDisposable
     {
         Root = Path.Combine(Path.GetTempPath(), "scene-" + Guid.NewGuid().ToString("N"));
         CopyFolder(Path.Combine(RepoRoot, "Assets"), Path.Combine(Root, "Assets"));
-        CopyFolder(Path.Combine(RepoRoot, "UpdateServer"), Path.Combine(Root, "UpdateServer"));
+        CopyServed(Path.Combine(Root, "UpdateServer"));
         Persistent = Path.Combine(Root, "persistent");
+        LogSystem.SetSavePath(Path.Combine(Root, "DebugLog.log"));
         capture = new LogCapture(Console.Out);
         Console.SetOut(capture);
 
@@ -59,6 +61,34 @@ public class SceneFixture : IDisposable
     public bool RunUntil(Func<bool> condition, float seconds = 10)
     {
         return StandIn.Run(seconds, condition);
+    }
+
+    // Runs the Player in its own process on content under root, and gives back what it printed.
+    public static string RunPlayer(string root, string versionServer, string resourceUrl, float seconds)
+    {
+        ProcessStartInfo start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true };
+        foreach (string arg in new[] { Path.Combine(AppContext.BaseDirectory, "Player.dll"), "--root", root,
+            "--persistent", Path.Combine(root, "persistent"), "--version-server", versionServer,
+            "--resource-url", resourceUrl, "--time-limit", seconds.ToString() })
+        {
+            start.ArgumentList.Add(arg);
+        }
+        using (Process process = Process.Start(start))
+        {
+            string output = process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
+            return output;
+        }
+    }
+
+    // The served update lists name the resource server; here it is the copy, reached by file://.
+    public static void CopyServed(string to)
+    {
+        CopyFolder(Path.Combine(RepoRoot, "UpdateServer"), to);
+        foreach (string ini in Directory.GetFiles(to, "*.ini", SearchOption.AllDirectories))
+        {
+            File.WriteAllText(ini, File.ReadAllText(ini).Replace("http://127.0.0.1:8000/", "file://" + Path.GetDirectoryName(to) + "/UpdateServer/"));
+        }
     }
 
     public static void CopyFolder(string from, string to)

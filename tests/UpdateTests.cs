@@ -1,0 +1,76 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[Collection("Scene")]
+public class UpdateTests
+{
+    readonly SceneFixture scene;
+
+    public UpdateTests(SceneFixture scene)
+    {
+        this.scene = scene;
+    }
+
+    static GameObject AskPanel { get { return GameObject.Find("UIS/Canvas/Panel/panel_center/AskPanel"); } }
+
+    [Fact]
+    public void AListedFileMissingOnTheServerEndsInTheErrorBoxWhoseOkQuits()
+    {
+        string root = Path.Combine(scene.Root, "missing");
+        SceneFixture.CopyFolder(Path.Combine(SceneFixture.RepoRoot, "Assets"), Path.Combine(root, "Assets"));
+        SceneFixture.CopyServed(Path.Combine(root, "UpdateServer"));
+        File.Delete(Path.Combine(root, "UpdateServer", "1", "Android", "_luascripts_2"));
+        string output = SceneFixture.RunPlayer(root, "127.0.0.1:" + scene.Versions.Port, "file://" + root + "/UpdateServer/", 8);
+        Assert.Contains("更新资源失败 www error", output);
+        Assert.Contains("AskPanel", output.Substring(output.LastIndexOf("[screen]")));
+
+        GameCentreUpdate.ShowErrByMessageBox("更新资源失败!");
+        Assert.Equal("更新资源失败!", AskPanel.transform.Find("Message").GetComponent<Text>().text);
+        StandIn.Click(AskPanel.transform.Find("ok").gameObject);
+        Assert.True(StandIn.QuitRequested);
+        StandIn.QuitRequested = false;
+    }
+
+    [Fact]
+    public void ANewBigVersionAsksThenDownloadsAndInstallsTheApk()
+    {
+        string apk = Path.Combine(scene.Persistent, "1", "hall.apk");
+        try
+        {
+            GameCentreUpdate.s_BigVersion = 2;
+            APKUpdate.Instance.GetAPKVersionFiles();
+            Assert.True(scene.RunUntil(() => AskPanel != null));
+            Assert.Equal("检测到新版本，是否下载安装？", AskPanel.transform.Find("Message").GetComponent<Text>().text);
+            StandIn.Click(AskPanel.transform.Find("ok").gameObject);
+            Assert.True(scene.RunUntil(() => StandInActivity.LastInstallRequest == apk));
+            Assert.Equal(File.ReadAllBytes(Path.Combine(scene.Root, "UpdateServer", "1", "Android", "hall.apk")), File.ReadAllBytes(apk));
+            Assert.True(APKUpdate.m_bQuitAPP);
+            StandIn.Pause(true);
+            StandIn.Pause(false);
+            Assert.True(StandIn.QuitRequested);
+
+            // Already downloaded: OK installs what is there.
+            StandIn.QuitRequested = false;
+            StandInActivity.LastInstallRequest = null;
+            File.WriteAllText(apk, "kept");
+            APKUpdate.Instance.GetAPKVersionFiles();
+            Assert.True(scene.RunUntil(() => AskPanel != null));
+            Assert.Equal("检测到新版本已下载，是否安装？", AskPanel.transform.Find("Message").GetComponent<Text>().text);
+            StandIn.Click(AskPanel.transform.Find("ok").gameObject);
+            Assert.Equal(apk, StandInActivity.LastInstallRequest);
+            Assert.Equal("kept", File.ReadAllText(apk));
+
+            // Entering the hall deletes old packages.
+            GameCentreUpdate.SetGamePhase(GamePhase.GamePhase_InHall);
+            Assert.False(File.Exists(apk));
+        }
+        finally
+        {
+            GameCentreUpdate.s_BigVersion = 1;
+            APKUpdate.m_bQuitAPP = false;
+            StandIn.QuitRequested = false;
+        }
+    }
+}
