@@ -6,6 +6,6 @@ using UnityEngine;
 public static class BuYuLuaProtol
 {
 	 public static  LuaStringBuffer LuaSendData;
-	 public static  LuaStringBuffer LuaGetData;
+	 public static  LuaStringBuffer LuaGetData = new LuaStringBuffer(null);
 	
 }

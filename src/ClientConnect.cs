@@ -83,7 +83,7 @@ public class ClientConnect
     {
         try
         {
-            if (!clientSocket.Connected)
+            if (aResult.AsyncState != clientSocket || !clientSocket.Connected)
             {
                 return;
             }
@@ -144,7 +144,7 @@ public class ClientConnect
                     SocketReceive.GetDataFromSever(data);
                 }
                 // 开始接受新包
-                clientSocket.BeginReceive(headData, 0, 4, 0, new AsyncCallback(RecvHeader), null);
+                clientSocket.BeginReceive(headData, 0, 4, 0, new AsyncCallback(RecvHeader), clientSocket);
             }
             else
             {

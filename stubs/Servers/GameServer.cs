@@ -30,7 +30,7 @@ public class GameServer
                     new Thread(() => Serve(client)) { IsBackground = true }.Start();
                 }
             }
-            catch (SocketException)
+            catch (Exception e) when (e is SocketException || e is InvalidOperationException)
             {
             }
         }) { IsBackground = true }.Start();

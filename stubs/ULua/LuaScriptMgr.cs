@@ -177,7 +177,8 @@ end
     }
 
     // Pushes o onto the Lua stack: LuaStringBuffer as a string of its bytes, strings, numbers, booleans
-    // and null as themselves, Lua tables and functions as they are, anything else as an NLua object.
+    // and null as themselves, Lua tables and functions as they are, an object[] as a table of its elements
+    // pushed the same way (args[0] .. args[args.Length - 1], as ULua indexes it), anything else as an NLua object.
     public static void Push(IntPtr L, object o)
     {
         KeraLua.Lua state = KeraLua.Lua.FromIntPtr(L);
@@ -218,6 +219,19 @@ end
         if (o is ulong || o is float || o is double || o is decimal)
         {
             state.PushNumber(Convert.ToDouble(o));
+            return;
+        }
+        object[] array = o as object[];
+        if (array != null)
+        {
+            state.CreateTable(array.Length, 1);
+            for (int i = 0; i < array.Length; i++)
+            {
+                Push(L, array[i]);
+                state.RawSetInteger(-2, i);
+            }
+            state.PushInteger(array.Length);
+            state.SetField(-2, "Length");
             return;
         }
         LuaState owner = LuaState.Find(L);
