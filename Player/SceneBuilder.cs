@@ -49,6 +49,8 @@ public static class SceneBuilder
         control.panel_up = slots[3];
         control.panel_down = slots[4];
         control.panel_centerfront = slots[5];
+        // The download test's picture is the advert on the resource server.
+        control.picUrl = GameCentreUpdate.urlArray[GameCentreUpdate.s_nURLEnviroment] + "Res/login_ad.jpg";
         panel.SetActive(true);
     }
 

@@ -15,6 +15,12 @@ public class BYLogin : MonoBehaviour {
     public InputField userPassword;
 
     /// <summary>
+    /// 游戏服务器地址和端口
+    /// </summary>
+    public string IP = "192.168.4.10";
+    public int Port = 19999;
+
+    /// <summary>
     /// Subscribes only while enabled, so a disabled or destroyed panel no longer gets button
     /// events.
     /// </summary>
@@ -30,7 +36,7 @@ public class BYLogin : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
         // Starts the connection as soon as the panel appears.
-        UIManager.MessageHashDistribute(UIButtonType.bt_Connect);
+        UIManager.MessageHashDistribute(UIButtonType.bt_Connect, null);
     }
 
     public void FastGame()
@@ -41,7 +47,7 @@ public class BYLogin : MonoBehaviour {
 
     public void Login()
     {
-        UIManager.MessageHashDistribute(UIButtonType.bt_Login);
+        UIManager.MessageHashDistribute(UIButtonType.bt_Login, null);
     }
 
     public void Back()
@@ -63,12 +69,12 @@ public class BYLogin : MonoBehaviour {
         switch (btype)
         {
             case UIButtonType.bt_Connect:
-                // Connects to a fixed address and port, showing the wait indicator until a 1 or -1
+                // Connects to IP and Port, showing the wait indicator until a 1 or -1
                 // reply arrives.
                 if (Getargs == null || Convert.ToInt32(Getargs[0]) == 0)
                 {
-                    ClientConnect.Instance.IP = "192.168.4.10";
-					ClientConnect.Instance.Port = 19999;
+                    ClientConnect.Instance.IP = IP;
+					ClientConnect.Instance.Port = Port;
                     ClientConnect.Instance.ConnectServer();
                     Waiting.WaitStatus(true);
                 }

@@ -19,6 +19,10 @@ public class UIPanelControl : MonoBehaviour
     public Transform panel_up;
     public Transform panel_down;
     public Transform panel_centerfront;
+    /// <summary>
+    /// 测试下载图片的地址
+    /// </summary>
+    public string picUrl = "http://h.hiphotos.baidu.com/lbc/w%3D448%3Bq%3D90/sign=5f0ed676f9f2b211e42e844af2bb1405/d31b0ef41bd5ad6e92f2d4ef83cb39dbb6fd3caf.jpg";
 
     private GameObject clone;
     /// <summary>
@@ -169,7 +173,7 @@ public class UIPanelControl : MonoBehaviour
         // The image is written into StreamingAssets. Some platforms do not allow writing there,
         // and the failure then ends up in the catch below.
         string filePath = Application.streamingAssetsPath;
-        WWW www = new WWW("http://h.hiphotos.baidu.com/lbc/w%3D448%3Bq%3D90/sign=5f0ed676f9f2b211e42e844af2bb1405/d31b0ef41bd5ad6e92f2d4ef83cb39dbb6fd3caf.jpg");
+        WWW www = new WWW(picUrl);
         // Waits for the download to finish. A failed request still reaches the try block, and
         // errors from reading the texture are logged there.
         yield return www;

@@ -284,6 +284,28 @@ namespace UnityEngine
                 }
                 return list;
             }
+            if (typeof(Events.UnityEventBase).IsAssignableFrom(type))
+            {
+                // "<path>:<Component>.<Method>" or "...<Method>(<argument>)": an Inspector-wired (persistent) listener, which clones keep.
+                Events.UnityEventBase e = (Events.UnityEventBase)Activator.CreateInstance(type, true);
+                int colon = value.IndexOf(':');
+                int open = value.IndexOf('(');
+                if (colon <= 0)
+                {
+                    throw new FormatException("no \"path:\" in listener " + value);
+                }
+                string call = open < 0 ? value.Substring(colon + 1) : value.Substring(colon + 1, open - colon - 1);
+                Type componentType = FindType(call.Substring(0, call.LastIndexOf('.')));
+                string methodName = call.Substring(call.LastIndexOf('.') + 1);
+                MethodInfo method = componentType.GetMethods().FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == (open < 0 ? 0 : 1));
+                Component target = Find(value.Substring(0, colon), objects, rootName).GetComponent(componentType);
+                if (method == null || target == null)
+                {
+                    throw new FormatException("no listener " + value);
+                }
+                e.AddPersistentListener(target, methodName, open < 0 ? null : Convert(value.Substring(open + 1, value.Length - open - 2), method.GetParameters()[0].ParameterType, objects, rootName), open >= 0);
+                return e;
+            }
             if (typeof(Object).IsAssignableFrom(type) && value.Length == 0)
             {
                 return null;
