@@ -31,6 +31,7 @@ public class UpdateTests
         StandIn.Click(AskPanel.transform.Find("ok").gameObject);
         Assert.True(StandIn.QuitRequested);
         StandIn.QuitRequested = false;
+        StandIn.Step();
     }
 
     [Fact]
@@ -68,6 +69,8 @@ public class UpdateTests
         }
         finally
         {
+            // The closed boxes go at the end of the frame.
+            StandIn.Step();
             GameCentreUpdate.s_BigVersion = 1;
             APKUpdate.m_bQuitAPP = false;
             StandIn.QuitRequested = false;
