@@ -36,8 +36,8 @@ public class SceneFixture : IDisposable
         Assert.True(StandIn.Run(30, () =>
         {
             BootProgress.Add(GameCentreUpdate.m_fHallDownloadResProgress);
-            return Log.Contains("GcMain Start");
-        }), "the boot did not reach Lua's Start");
+            return Log.Contains("ResumeGameCenter");
+        }), "the boot did not reach Lua's Start and come back from the game it asks for");
     }
 
     public static string RepoRoot

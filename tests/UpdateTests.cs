@@ -24,7 +24,7 @@ public class UpdateTests
         File.Delete(Path.Combine(root, "UpdateServer", "1", "Android", "_luascripts_2"));
         string output = SceneFixture.RunPlayer(root, "127.0.0.1:" + scene.Versions.Port, "file://" + root + "/UpdateServer/", 8);
         Assert.Contains("更新资源失败 www error", output);
-        Assert.Contains("AskPanel", output.Substring(output.LastIndexOf("[screen]")));
+        Assert.Matches(@"\[screen\] panel_center:.* AskPanel", output);
 
         GameCentreUpdate.ShowErrByMessageBox("更新资源失败!");
         Assert.Equal("更新资源失败!", AskPanel.transform.Find("Message").GetComponent<Text>().text);

@@ -1,0 +1,79 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[Collection("Scene")]
+public class MiniGameTests
+{
+    readonly SceneFixture scene;
+
+    public MiniGameTests(SceneFixture scene)
+    {
+        this.scene = scene;
+    }
+
+    static Vector2 Canvas { get { return GameObject.Find("UIS/Canvas").GetComponent<CanvasScaler>().referenceResolution; } }
+
+    [Fact]
+    public void HallStartDownloadsLaunchesAndLeavesGame119()
+    {
+        // The hall's Start asked for game 119: its changed file came down, its Lua ran, and it went back.
+        string log = scene.Log;
+        string served = Path.Combine(scene.Root, "UpdateServer", "119", "Android");
+        Assert.Contains("GameID=1119", log);
+        Assert.Contains("2 update: luascripts.u3d", log);
+        Assert.DoesNotContain("2 update: messagetag.u3d", log);
+        Assert.Equal(File.ReadAllText(Path.Combine(served, "AssetsList_1.ini")), File.ReadAllText(Path.Combine(scene.Persistent, "119", "AssetsList.ini")));
+        Assert.Equal(File.ReadAllBytes(Path.Combine(served, "luascripts_1.u3d")), File.ReadAllBytes(Path.Combine(scene.Persistent, "119", "luascripts.u3d")));
+        Assert.True(log.IndexOf("DownLoadResEnd:119") < log.IndexOf("StartGame 119"));
+        Assert.True(log.IndexOf("StartGame 119") < log.IndexOf("ResumeGameCenter"));
+        Assert.Contains("InitLua() width:1280height:720", log);
+        Assert.Equal(new Vector2(1920, 1080), Canvas);
+        Assert.True(GameObject.Find("UIS/Canvas/Panel/panel_down").activeSelf);
+        Assert.False(UnityToLua.IsInGame());
+        Assert.Empty(AssetsBundleControl.GameAssetsDic);
+        Assert.Equal(0, AssetsBundleControl.m_nGameID);
+    }
+
+    [Fact]
+    public void WithTheVersionServerDownCompleteLocalFilesStillLaunch()
+    {
+        string versions = GameCentreUpdate.urlUpdateSvrArray[GameCentreUpdate.s_nURLEnviroment];
+        int mark = scene.Log.Length;
+        try
+        {
+            GameCentreUpdate.urlUpdateSvrArray[GameCentreUpdate.s_nURLEnviroment] = "127.0.0.1:1";
+            GameResUpdate.m_listGameNewVersion.Remove(119);
+            UnityToLua.luaMgr.DoString("Unity_SetGameID(119, 1280, 720)");
+            Assert.True(scene.RunUntil(() => scene.Log.IndexOf("ResumeGameCenter", mark) > 0, 20));
+            string log = scene.Log.Substring(mark);
+            Assert.Contains("BigVersion= -1  AssetsVersion= -1", log);
+            Assert.True(log.IndexOf("StartGame 119") < log.IndexOf("ResumeGameCenter"));
+        }
+        finally
+        {
+            GameCentreUpdate.urlUpdateSvrArray[GameCentreUpdate.s_nURLEnviroment] = versions;
+        }
+    }
+
+    [Fact]
+    public void AUiRequestClearsTheQueueAndARepeatedBackgroundOneBecomesAUiOne()
+    {
+        try
+        {
+            GameResUpdate.PushGameId(5, false);
+            GameResUpdate.PushGameId(6, false);
+            GameResUpdate.PushGameId(5, false);
+            Assert.True(GameResUpdate.m_nGameList[5]);
+            Assert.False(GameResUpdate.m_nGameList[6]);
+            GameResUpdate.PushGameId(7, true);
+            Assert.Equal(new[] { 7 }, GameResUpdate.m_nGameList.Keys);
+        }
+        finally
+        {
+            GameResUpdate.m_nGameList.Clear();
+            StandIn.Step();
+        }
+    }
+}
