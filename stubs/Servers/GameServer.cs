@@ -2,46 +2,15 @@
 // receives is sent back as it came.
 using System;
 using System.IO;
-using System.Net;
 using System.Net.Sockets;
-using System.Threading;
 
-public class GameServer
+public class GameServer : LoopbackServer
 {
-    readonly TcpListener listener;
-
-    public GameServer(int port)
+    public GameServer(int port) : base(port)
     {
-        listener = new TcpListener(IPAddress.Loopback, port);
     }
 
-    public int Port { get { return ((IPEndPoint)listener.LocalEndpoint).Port; } }
-
-    public void Start()
-    {
-        listener.Start();
-        new Thread(() =>
-        {
-            try
-            {
-                while (true)
-                {
-                    TcpClient client = listener.AcceptTcpClient();
-                    new Thread(() => Serve(client)) { IsBackground = true }.Start();
-                }
-            }
-            catch (Exception e) when (e is SocketException || e is InvalidOperationException)
-            {
-            }
-        }) { IsBackground = true }.Start();
-    }
-
-    public void Stop()
-    {
-        listener.Stop();
-    }
-
-    void Serve(TcpClient client)
+    protected override void Serve(TcpClient client)
     {
         using (client)
         {

@@ -2,52 +2,22 @@
 // and the highest AssetsList_<n>.ini served for the asked game.
 using System;
 using System.IO;
-using System.Net;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
-using System.Threading;
 
-public class VersionServer
+public class VersionServer : LoopbackServer
 {
     const int RecordSize = 32;
-    readonly TcpListener listener;
     readonly string root;
     readonly int bigVersion;
 
-    public VersionServer(int port, string updateServerRoot, int bigVersion)
+    public VersionServer(int port, string updateServerRoot, int bigVersion) : base(port)
     {
-        listener = new TcpListener(IPAddress.Loopback, port);
         root = updateServerRoot;
         this.bigVersion = bigVersion;
     }
 
-    public int Port { get { return ((IPEndPoint)listener.LocalEndpoint).Port; } }
-
-    public void Start()
-    {
-        listener.Start();
-        new Thread(() =>
-        {
-            try
-            {
-                while (true)
-                {
-                    TcpClient client = listener.AcceptTcpClient();
-                    new Thread(() => Serve(client)) { IsBackground = true }.Start();
-                }
-            }
-            catch (SocketException)
-            {
-            }
-        }) { IsBackground = true }.Start();
-    }
-
-    public void Stop()
-    {
-        listener.Stop();
-    }
-
-    void Serve(TcpClient client)
+    protected override void Serve(TcpClient client)
     {
         using (client)
         {
