@@ -22,7 +22,7 @@ public class ULuaTest : MonoBehaviour
 			Resources = luanet.import_type('UnityEngine.Resources')
             GameObject = luanet.import_type('UnityEngine.GameObject')
 
-			local gg=GameObject(Resources.Load('BY/Panel_Loading'));
+			local gg=GameObject.Instantiate(Resources.Load('BY/Panel_Loading'));
 			print('和第四个附件');
 			--local texture = go:AddComponent('Image');
 			--texture.mainTexture = Resources.Load('ipad');
