@@ -160,7 +160,7 @@ public class LuaBridgeTests
         Assert.Equal(Md5("User1"), Str("return Unity_GetMD5String('User1')"));
         Lua("Unity_SetUserInfo('bridge_user', 'u1') Unity_AddAccountData('acc', 'a1')");
         Assert.Equal("u1|a1|", Str("return Unity_GetUserInfo('bridge_user') .. '|' .. Unity_GetAccountData('acc') .. '|' .. Unity_GetAccountData('none')"));
-        Assert.Contains("s:u1", File.ReadAllText(scene.Persistent + "/PlayerPrefs.json"));
+        Assert.Contains("\"bridge_user\":\"u1\"", File.ReadAllText(scene.Persistent + "/PlayerPrefs.json"));
 
         string tea = scene.Persistent + "/bridge.dat";
         Lua("Unity_SaveFileByXXTea('" + tea + "', 'plain secret')");

@@ -11,31 +11,6 @@ namespace UnityEngine
         [SerializeField] private Color m_EndColor = Color.white;
         [SerializeField] private Vector3[] m_Positions = new Vector3[0];
 
-        public float startWidth
-        {
-            get { return m_StartWidth; }
-        }
-
-        public float endWidth
-        {
-            get { return m_EndWidth; }
-        }
-
-        public Color startColor
-        {
-            get { return m_StartColor; }
-        }
-
-        public Color endColor
-        {
-            get { return m_EndColor; }
-        }
-
-        public int numPositions
-        {
-            get { return m_Positions.Length; }
-        }
-
         public void SetWidth(float start, float end)
         {
             m_StartWidth = start;

@@ -1,6 +1,5 @@
-// Stand-in for UnityEngine's PlayerPrefs: typed key/value pairs kept in PlayerPrefs.json under Application.persistentDataPath, written on each change.
+// Stand-in for UnityEngine's PlayerPrefs: key/value strings kept in PlayerPrefs.json under Application.persistentDataPath, written on each change.
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Text.Json;
 
@@ -10,39 +9,24 @@ namespace UnityEngine
     {
         private static readonly object s_Lock = new object();
         private static string s_File;
-        // Values carry their type as a prefix: "s:", "i:" or "f:".
         private static Dictionary<string, string> s_Values;
 
         public static string GetString(string key, string defaultValue = "")
         {
-            return Get(key, "s:") ?? defaultValue;
-        }
-
-        public static int GetInt(string key, int defaultValue = 0)
-        {
-            string value = Get(key, "i:");
-            return value == null ? defaultValue : int.Parse(value, CultureInfo.InvariantCulture);
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            string value = Get(key, "f:");
-            return value == null ? defaultValue : float.Parse(value, CultureInfo.InvariantCulture);
+            lock (s_Lock)
+            {
+                string value;
+                return Values().TryGetValue(key, out value) ? value : defaultValue;
+            }
         }
 
         public static void SetString(string key, string value)
         {
-            Set(key, "s:" + value);
-        }
-
-        public static void SetInt(string key, int value)
-        {
-            Set(key, "i:" + value.ToString(CultureInfo.InvariantCulture));
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            Set(key, "f:" + value.ToString("R", CultureInfo.InvariantCulture));
+            lock (s_Lock)
+            {
+                Values()[key] = value;
+                Write();
+            }
         }
 
         public static bool HasKey(string key)
@@ -61,37 +45,6 @@ namespace UnityEngine
                 {
                     Write();
                 }
-            }
-        }
-
-        public static void Save()
-        {
-            lock (s_Lock)
-            {
-                Values();
-                Write();
-            }
-        }
-
-        private static string Get(string key, string type)
-        {
-            lock (s_Lock)
-            {
-                string value;
-                if (Values().TryGetValue(key, out value) && value.StartsWith(type, System.StringComparison.Ordinal))
-                {
-                    return value.Substring(type.Length);
-                }
-                return null;
-            }
-        }
-
-        private static void Set(string key, string value)
-        {
-            lock (s_Lock)
-            {
-                Values()[key] = value;
-                Write();
             }
         }
 

@@ -71,11 +71,6 @@ namespace UnityEngine.Events
         {
             return m_Calls.ToArray();
         }
-
-        public void RemoveAllListeners()
-        {
-            m_Calls.Clear();
-        }
     }
 
     [Serializable]
