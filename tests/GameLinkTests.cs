@@ -137,13 +137,12 @@ function Send(body, f, ...) BuYuLuaProtol.LuaSendData = body f(...) end
         Dictionary<int, string> lines = (Dictionary<int, string>)typeof(GameCentreUpdate)
             .GetField("GUIMsgLines", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
         GameCentreUpdate.s_bPingCheck = true;
-        Connect(server.Port);
+        GameCentreUpdate.CheckPing("127.0.0.1", server.Port);
         GameCentreUpdate.s_bPingCheck = false;
         Assert.True(scene.RunUntil(() => lines.ContainsKey(0), 5));
         Assert.Matches("^[0-9]+ms$", lines[0]);
         GameCentreUpdate.CleartGUIMsg();
         Assert.False(scene.RunUntil(() => lines.ContainsKey(0), 2));
         Assert.True(scene.RunUntil(() => lines.ContainsKey(0), 2));
-        Do("Unity_DisConnect()");
     }
 }
