@@ -88,6 +88,11 @@ public class ClientConnect
                 return;
             }
             int cnt = clientSocket.EndReceive(aResult);
+            // 0 字节：连接已关闭，不再接收
+            if (cnt == 0)
+            {
+                return;
+            }
             lLen += cnt;
 
             // 4个字节接收完成
