@@ -107,6 +107,7 @@ public class SceneFixture : IDisposable
     public void Dispose()
     {
         Versions.Stop();
+        Directory.Delete(Root, true);
     }
 
     class LogCapture : TextWriter
