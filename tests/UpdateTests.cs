@@ -63,6 +63,14 @@ public class UpdateTests
             Assert.Equal(apk, StandInActivity.LastInstallRequest);
             Assert.Equal("kept", File.ReadAllText(apk));
 
+            // Cancel quits at once.
+            StandIn.Step();
+            APKUpdate.Instance.GetAPKVersionFiles();
+            Assert.True(scene.RunUntil(() => AskPanel != null && AskPanel.activeSelf));
+            StandIn.Click(AskPanel.transform.Find("no").gameObject);
+            Assert.True(StandIn.QuitRequested);
+            StandIn.QuitRequested = false;
+
             // Entering the hall deletes old packages.
             GameCentreUpdate.SetGamePhase(GamePhase.GamePhase_InHall);
             Assert.False(File.Exists(apk));
