@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.CompilerServices;
 
 using UnityEngine;
 using Message;
@@ -88,9 +89,10 @@ public class ClientConnect
                 return;
             }
             int cnt = clientSocket.EndReceive(aResult);
-            // 0 字节：连接已关闭，不再接收
+            // 0 字节：服务器已关闭连接
             if (cnt == 0)
             {
+                DisConnect();
                 return;
             }
             lLen += cnt;
@@ -137,7 +139,13 @@ public class ClientConnect
                 return;
             }
             SocketData r = (asyncConnect.AsyncState as SocketData);
-            r.nowSize += clientSocket.EndReceive(asyncConnect);
+            int cnt = clientSocket.EndReceive(asyncConnect);
+            if (cnt == 0)
+            {
+                DisConnect();
+                return;
+            }
+            r.nowSize += cnt;
 
             // 包身体接受完毕
             if (r.nowSize == r.bodySize)
@@ -185,9 +193,10 @@ public class ClientConnect
     /// <summary>
     /// 断开连接
     /// </summary>
+    [MethodImpl(MethodImplOptions.Synchronized)]
     public void DisConnect()
     {
-        if (clientSocket != null)
+        if (clientSocket != null && clientSocket.Connected)
         {
             UnityToLua.CallLua("OnDisconnect");
             clientSocket.Disconnect(true);

@@ -21,7 +21,7 @@ got = {}
 local function hex(s) return (string.gsub(s, '.', function(c) return string.format('%02x', string.byte(c)) end)) end
 function OnConnected() got.connected = true end
 function ConnectTimeOut() got.timeout = true end
-function OnDisconnect() got.disconnect = true end
+function OnDisconnect() got.disconnect = (got.disconnect or 0) + 1 end
 function ServerPack(cmd, data) got.pack = cmd .. ':' .. hex(data) end
 function OnGameMessage(tag, data) got.game = tag .. ':' .. hex(data) end
 function Send(body, f, ...) BuYuLuaProtol.LuaSendData = body f(...) end
@@ -101,7 +101,7 @@ function Send(body, f, ...) BuYuLuaProtol.LuaSendData = body f(...) end
         Assert.Equal(0L, Lua("Unity_GetConnected()"));
         Assert.Equal(1L, Lua("Unity_GetConnected()"));
         Do("Unity_DisConnect()");
-        Assert.Equal(true, Lua("got.disconnect"));
+        Assert.Equal(1L, Lua("got.disconnect"));
         Assert.Equal(0L, Lua("Unity_GetConnected()"));
 
         server.Stop();
@@ -129,6 +129,28 @@ function Send(body, f, ...) BuYuLuaProtol.LuaSendData = body f(...) end
             Assert.Equal(0L, Lua("Unity_GetConnected()"));
         }
         listener.Stop();
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void AServerThatClosesTheLinkEndsItOnceMidBodyOrBetweenFrames(bool midBody)
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        Connect(((IPEndPoint)listener.LocalEndpoint).Port);
+        using (TcpClient client = listener.AcceptTcpClient())
+        {
+            Assert.True(Until("got.connected"));
+            if (midBody)
+            {
+                client.GetStream().Write(BitConverter.GetBytes(100), 0, 4);
+                client.GetStream().Write(new byte[10], 0, 10);
+            }
+        }
+        listener.Stop();
+        Assert.True(scene.RunUntil(() => Lua("Unity_GetConnected()").Equals(0L), 5));
+        Assert.False(scene.RunUntil(() => !Equals(Lua("got.disconnect"), 1L), 1));
     }
 
     [Fact]
