@@ -20,6 +20,7 @@ public static class SceneBuilder
         sound.soundSaveName = "SoundVolume";
         sound.musicSaveName = "MusicVolume";
         sound.VoiceStateName = "VoiceState";
+        client.AddComponent<SoundVolumeSync>().isSound = false;
         client.AddComponent<DownLoadLanguage>();
 
         new GameObject("JavaInterface").AddComponent<JavaInterface>();

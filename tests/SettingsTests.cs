@@ -55,7 +55,7 @@ public class SettingsTests
         SoundControl sceneSound = GameObject.Find("ClientObject").GetComponent<SoundControl>();
         Action restore = KeepPrefs(sceneSound.soundSaveName, sceneSound.musicSaveName, sceneSound.VoiceStateName, "MusicVolumnKey", "EffectVolumnKey");
         float sound = SoundControl.soundVolume, music = SoundControl.musicVolume, voice = SoundControl.voiceState;
-        GameObject go = new GameObject("options");
+        GameObject go = new GameObject("options"), option = null;
         try
         {
             StartSound(sceneSound, "0.5", "1.7", "");
@@ -68,26 +68,32 @@ public class SettingsTests
             SoundControl.PlaySound("tap");
             Assert.Contains("PlayClipAtPoint tap at " + Vector3.zero + " volume 0.25", Since(from));
 
-            // Voice off zeroes both and keeps sliders out; on restores the volumes saved under the option keys.
-            OptionItem voiceItem = go.AddComponent<OptionItem>(), musicItem = go.AddComponent<OptionItem>();
-            voiceItem.Type = OptionItem.OptionType.voiceOnOff;
-            voiceItem.TG = go.AddComponent<Toggle>();
-            musicItem.Sd = go.AddComponent<Slider>();
-            musicItem.Sd.value = 0.6f;
-            voiceItem.TG.isOn = false;
-            voiceItem.SetValue();
-            musicItem.SetValue();
+            // The options screen as the menu opens it: a drag on the music slider reaches the music's
+            // AudioSource; voice off zeroes both and keeps sliders out; on restores the volumes saved under the option keys.
+            UIManager.MessageHashDistribute(UIButtonType.bt_menu);
+            Transform center = GameObject.Find("UIS/Canvas/Panel/panel_center").transform;
+            StandIn.Click(center.GetChild(0).Find("option").gameObject);
+            StandIn.Step();
+            option = center.GetChild(0).gameObject;
+            GameObject musicSlider = option.transform.Find("music").gameObject, voiceToggle = option.transform.Find("voice").gameObject;
+            AudioSource musicSource = sceneSound.GetComponent<AudioSource>();
+            StandIn.Drag(musicSlider, new Vector2(-30, 0));
+            StandIn.Step();
+            Assert.Equal(0.7f, musicSource.volume, 3);
+            StandIn.Click(voiceToggle);
+            StandIn.Drag(musicSlider, new Vector2(10, 0));
+            StandIn.Step();
+            Assert.Equal(0f, musicSource.volume);
             from = scene.Log.Length;
             SoundControl.PlaySound("tap");
             Assert.DoesNotContain("PlayClipAtPoint", Since(from));
             Assert.Equal(new[] { 0f, 0f }, new[] { SoundControl.soundVolume, SoundControl.musicVolume });
             PlayerPrefs.SetString("MusicVolumnKey", "0.3");
             PlayerPrefs.SetString("EffectVolumnKey", "2");
-            voiceItem.TG.isOn = true;
-            voiceItem.SetValue();
+            StandIn.Click(voiceToggle);
             Assert.Equal(new[] { 1f, 0.3f }, new[] { SoundControl.soundVolume, SoundControl.musicVolume });
-            musicItem.SetValue();
-            Assert.Equal(0.6f, SoundControl.musicVolume);
+            StandIn.Drag(musicSlider, new Vector2(-20, 0));
+            Assert.Equal(0.6f, SoundControl.musicVolume, 3);
 
             // Saved mute: the saved volumes are not read.
             StartSound(sceneSound, "0.5", "0.5", "0");
@@ -103,6 +109,7 @@ public class SettingsTests
             SoundControl.musicVolume = music;
             SoundControl.voiceState = voice;
             UnityEngine.Object.Destroy(go);
+            UnityEngine.Object.Destroy(option);
             StandIn.Step();
         }
     }

@@ -40,7 +40,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Slider : Selectable
+    public class Slider : Selectable, IDragHandler
     {
         [Serializable]
         public class SliderEvent : UnityEvent<float>
@@ -75,6 +75,12 @@ namespace UnityEngine.UI
         {
             get { return m_OnValueChanged; }
             set { m_OnValueChanged = value; }
+        }
+
+        // A drag moves the value by the drag's share of the slider's width, times the range.
+        public virtual void OnDrag(PointerEventData eventData)
+        {
+            Set(m_Value + eventData.delta.x / ((RectTransform)transform).sizeDelta.x * (m_MaxValue - m_MinValue));
         }
 
         private void Set(float input)
