@@ -50,12 +50,15 @@ public class UIPanelTests : IDisposable
     [Fact]
     public void MenuRoundTripThroughUserInfoAndChangePassword()
     {
-        UIManager.MessageHashDistribute(UIButtonType.bt_menu);
+        StandIn.Click(DebugButton("menu"));
         StandIn.Step();
         Assert.Equal("UIS/buyu_Main", Shown());
         Click("userInfo");
         Assert.Equal("UIS/buyu_UserInfo", Shown());
         GameObject ask = Center.GetChild(0).Find("askchangepassword").gameObject;
+        Assert.False(ask.activeSelf);
+        Click("changePassword");
+        Assert.True(ask.activeSelf);
         Click("askchangepassword/cancel");
         Assert.False(ask.activeSelf);
         Click("changePassword");
@@ -74,7 +77,7 @@ public class UIPanelTests : IDisposable
         UnityToLua.luaMgr.DoString("_G[''] = function(name) Unity_Log('Lua got ' .. name) end");
         try
         {
-            UIManager.MessageHashDistribute(UIButtonType.bt_ChangeAccount);
+            StandIn.Click(DebugButton("updateAsset"));
             BYLogin login = Center.GetComponentInChildren<BYLogin>();
             Assert.Equal("127.0.0.1", login.IP);
             login.Port = server.Port;

@@ -1,4 +1,5 @@
-// Stand-in for Unity's prefab deserialisation: builds asset GameObjects from text, a line "<path>: <Component> <Component(field=value; ...)>" an object.
+// Stand-in for Unity's prefab deserialisation: builds asset GameObjects from text, a line "<path>: <Component> <Component(field=value; ...)>" an object;
+// a line "!<path>: ..." is an object saved inactive.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -48,7 +49,8 @@ namespace UnityEngine
                 {
                     throw new FormatException("no \"path:\" in line \"" + line + "\"");
                 }
-                string path = line.Substring(0, colon).Trim();
+                bool inactive = line.StartsWith("!", StringComparison.Ordinal);
+                string path = line.Substring(inactive ? 1 : 0, colon - (inactive ? 1 : 0)).Trim();
                 List<KeyValuePair<string, string>> listed = SplitComponents(line.Substring(colon + 1));
                 Type[] transform = listed.Any(c => c.Key == "RectTransform") ? new[] { typeof(RectTransform) } : new Type[0];
                 string relative;
@@ -72,6 +74,7 @@ namespace UnityEngine
                     go.transform.SetParent(parent.transform, false);
                 }
                 objects[relative] = go;
+                go.SetActive(!inactive);
                 // A listed type already on the object (its Transform, or one added by [RequireComponent]) is used as it is.
                 List<Component> claimed = new List<Component>();
                 foreach (KeyValuePair<string, string> entry in listed)
