@@ -34,9 +34,9 @@ public class ClientObject : MonoBehaviour
         {
             speed = 0.2f;
             SocketReceive.UpdateDo();
-            TimeControl.TC.UpdateTick();
         }
         speed -= Time.fixedDeltaTime;
+        TimeControl.TC.UpdateTick();
     }
 
     // 退出游戏

@@ -1,5 +1,7 @@
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -65,7 +67,12 @@ public class BootTests
     {
         string root = Path.Combine(scene.Root, "fallback");
         SceneFixture.CopyFolder(Path.Combine(SceneFixture.RepoRoot, "Assets"), Path.Combine(root, "Assets"));
-        string output = SceneFixture.RunPlayer(root, "127.0.0.1:1", scene.ResourceUrl, 15);
+        // A version server that takes the link but never answers: the 3 s header timeout falls back.
+        TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+        silent.Start();
+        string output = SceneFixture.RunPlayer(root, "127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port, scene.ResourceUrl, 15);
+        silent.Stop();
+        Assert.Contains("HeadTimeOut", output);
         Assert.Contains("获取服务器版本信息失败", output);
         Assert.Contains("GcMain Start: hall", output);
     }

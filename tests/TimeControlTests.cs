@@ -1,6 +1,7 @@
 using UnityEngine;
 using Xunit;
 
+[Collection("Scene")]
 public class TimeControlTests
 {
     [Fact]
@@ -18,19 +19,19 @@ public class TimeControlTests
     [Fact]
     public void TickFiresOnceAfterItsTimeAndARemovedTickNever()
     {
-        TimeControl tc = new TimeControl();
+        // The scene's clock, counted down by ClientObject each frame.
+        TimeControl tc = TimeControl.TC;
         int fired = 0, removedFired = 0;
         CallbackEvent removed = () => removedFired++;
+        StandIn.Step();
         tc.AddTick(() => fired++, 0.1f);
         tc.AddTick(removed, 0.1f);
         tc.RemoveTick(removed);
 
-        StandIn.Step();
         float start = Time.time;
         while (Time.time - start < 0.3f)
         {
             StandIn.Step();
-            tc.UpdateTick();
             if (Time.time - start < 0.05f)
             {
                 Assert.Equal(0, fired);
