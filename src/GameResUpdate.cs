@@ -30,6 +30,7 @@ public class GameResUpdate : MonoBehaviour
 
 	private static bool m_bDownLoading = false;//
 	private static bool m_bDownLoadApkVersionFile = false;//表示正在下载配置
+	private static bool m_bCheckVersionFail = false;//版本检查失败
 	private static bool m_bForceSopCurrent = false;//停止当前更新
 
 	public static string m_strServerGameVersion = string.Empty;//游戏版本文件
@@ -196,6 +197,27 @@ public class GameResUpdate : MonoBehaviour
 				UnityToLua.ShowMessageBlackPanel(FrameTips.m_strDownLoadApkVersionFile, 60);
 		}
 
+		if( m_bCheckVersionFail == true)
+		{
+			m_bCheckVersionFail = false;
+            UnityToLua.HideMessageBlackPanel();
+            //游戏版本中不存在当前游戏，版本检查失败
+            if (CheckGameResWhenTimeOut() == true) 
+            {//有游戏包版本有游戏资源
+                GameResUpdate.m_bDownLoading = false;
+                GameResUpdate.m_listGameNewVersion.Add(GameResUpdate.m_nDownLoadingGameID);
+                AssetsBundleControl.m_nGameID = GameResUpdate.m_nDownLoadingGameID;
+                AssetsBundleControl.m_bLoadGameAB = true;
+                GameResUpdate.m_nDownLoadingGameID = 0;
+            }
+            else
+            {//版本中未包含游戏包，提示联网失败
+                GameResUpdate.m_nDownLoadingGameID = 0;											//已经处理，清空游戏ID
+                GameResUpdate.m_bDownLoadingUI = false;
+                UnityToLua.ShowMessageBlackPanel(FrameTips.m_strConnectToUpdateServerError, 2);
+            }
+		}
+
 		if( m_nGameList.Count > 0 && m_bDownLoading == false)
 		{
 			//拉取其中一个没有更新过的游戏进行更新
@@ -229,22 +251,7 @@ public class GameResUpdate : MonoBehaviour
 		LogSystem.Log("版本服务器返回 BigVersion= "+BVersion+"  AssetsVersion= "+AVersion);
 		if (BVersion == -1 && AVersion == -1) 
 		{
-            UnityToLua.HideMessageBlackPanel();
-            //游戏版本中不存在当前游戏，版本检查失败
-            if (CheckGameResWhenTimeOut() == true) 
-            {//有游戏包版本有游戏资源
-                GameResUpdate.m_bDownLoading = false;
-                GameResUpdate.m_listGameNewVersion.Add(GameResUpdate.m_nDownLoadingGameID);
-                AssetsBundleControl.m_nGameID = GameResUpdate.m_nDownLoadingGameID;
-                AssetsBundleControl.m_bLoadGameAB = true;
-                GameResUpdate.m_nDownLoadingGameID = 0;
-            }
-            else
-            {//版本中未包含游戏包，提示联网失败
-                GameResUpdate.m_nDownLoadingGameID = 0;											//已经处理，清空游戏ID
-                GameResUpdate.m_bDownLoadingUI = false;
-                UnityToLua.ShowMessageBlackPanel(FrameTips.m_strConnectToUpdateServerError, 2);
-            }
+            GameResUpdate.m_bCheckVersionFail = true;//返回主线程处理
 			return;
 		}
 		s_BigVersion = BVersion;

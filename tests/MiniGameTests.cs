@@ -1,4 +1,5 @@
 using System.IO;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -55,6 +56,21 @@ public class MiniGameTests
         {
             GameCentreUpdate.urlUpdateSvrArray[GameCentreUpdate.s_nURLEnviroment] = versions;
         }
+    }
+
+    [Fact]
+    public void AGameTheVersionServerLacksShowsTheConnectErrorForTwoSeconds()
+    {
+        // ConnectToUpdate's two steps, with the version socket's answer handled before its message goes up.
+        int mark = scene.Log.Length;
+        GameResUpdate.m_nDownLoadingGameID = 5;
+        ConnectUpdate.Instance.ConnectUpdateServer("127.0.0.1", scene.Versions.Port, 1005, GameCentreUpdate.m_myPlatformID);
+        Assert.True(SpinWait.SpinUntil(() => scene.Log.IndexOf("By ConnectedUpdate", mark) > 0, 5000));
+        UnityToLua.ShowMessageBlackPanel(FrameTips.m_strDownLoadApkVersionFile, 60);
+        StandIn.Step();
+        GameObject waiting = GameObject.Find("UIS/Canvas/Panel/panel_centerfront/Waiting");
+        Assert.Equal(FrameTips.m_strConnectToUpdateServerError, waiting.transform.Find("message").GetComponent<Text>().text);
+        Assert.True(scene.RunUntil(() => !waiting.activeSelf, 3));
     }
 
     [Fact]
