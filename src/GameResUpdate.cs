@@ -579,6 +579,7 @@ public class GameResUpdate : MonoBehaviour
         {
             StopTimeoutCheck();
             GameResUpdate.m_bDownLoading = false;
+            m_hotUpdateFileSizeSum = 0;//进度到此结束
             GameResUpdate.m_listGameNewVersion.Add(GameResUpdate.m_nDownLoadingGameID);
             UnityToLua.CallLua("OnDownLoadProgress", GameResUpdate.m_nDownLoadingGameID, -1);//返回进度
             //更新版本文件

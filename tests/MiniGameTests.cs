@@ -35,6 +35,10 @@ public class MiniGameTests
         Assert.False(UnityToLua.IsInGame());
         Assert.Empty(AssetsBundleControl.GameAssetsDic);
         Assert.Equal(0, AssetsBundleControl.m_nGameID);
+        // No progress after the -1 that ends the download.
+        int end = log.IndexOf("OnDownLoadProgress 119 -1");
+        Assert.True(end > 0);
+        Assert.Equal(end, log.LastIndexOf("OnDownLoadProgress 119", log.IndexOf("ResumeGameCenter")));
     }
 
     [Fact]
