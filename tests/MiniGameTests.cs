@@ -68,6 +68,7 @@ public class MiniGameTests
         // ConnectToUpdate's two steps, with the version socket's answer handled before its message goes up.
         int mark = scene.Log.Length;
         GameResUpdate.m_nDownLoadingGameID = 5;
+        ConnectUpdate.Instance._bGameResUpdate = true;
         ConnectUpdate.Instance.ConnectUpdateServer("127.0.0.1", scene.Versions.Port, 1005, GameCentreUpdate.m_myPlatformID);
         Assert.True(SpinWait.SpinUntil(() => scene.Log.IndexOf("By ConnectedUpdate", mark) > 0, 5000));
         UnityToLua.ShowMessageBlackPanel(FrameTips.m_strDownLoadApkVersionFile, 60);

@@ -49,8 +49,8 @@ namespace UnityEngine
                 {
                     throw new FormatException("no \"path:\" in line \"" + line + "\"");
                 }
-                bool inactive = line.StartsWith("!", StringComparison.Ordinal);
-                string path = line.Substring(inactive ? 1 : 0, colon - (inactive ? 1 : 0)).Trim();
+                bool inactive = line[0] == '!';
+                string path = line.Substring(0, colon).TrimStart('!').Trim();
                 List<KeyValuePair<string, string>> listed = SplitComponents(line.Substring(colon + 1));
                 Type[] transform = listed.Any(c => c.Key == "RectTransform") ? new[] { typeof(RectTransform) } : new Type[0];
                 string relative;
