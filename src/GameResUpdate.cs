@@ -50,6 +50,7 @@ public class GameResUpdate : MonoBehaviour
 	private AssetsBundleControl ABC;
 	
 	private WWW m_wwwHotDown = null;
+	private Coroutine m_coDownLoad = null;
 	private List<string> fileInfo2UpdateKeyList;
 	Text LoadingText;
 	GameObject uiPanelLoading;
@@ -69,6 +70,7 @@ public class GameResUpdate : MonoBehaviour
 		}
 		else
 		{
+			m_noProgressElapsedTime += 3;//每3秒检查一次
 			if( m_noProgressElapsedTime >= 15)
 			{
 				m_bTimeout = true;
@@ -79,6 +81,9 @@ public class GameResUpdate : MonoBehaviour
 	
 	public void StartTimeoutCheck()
 	{
+		m_fDownloadResProgress = 0f;
+		m_LastCheckProgress = 0;
+		m_noProgressElapsedTime = 0f;
 		aTimer = new System.Timers.Timer();
 		aTimer.Elapsed+=new ElapsedEventHandler(OnTimedEvent);	
 		aTimer.Interval=3000;
@@ -170,7 +175,8 @@ public class GameResUpdate : MonoBehaviour
 		{
 			if (m_wwwHotDown != null)
 				m_wwwHotDown.Dispose();
-			StopCoroutine("DownLoad");
+			if (m_coDownLoad != null)
+				StopCoroutine(m_coDownLoad);
 			StopTimeoutCheck();
 			//游戏下载失败
 			UnityToLua.CallLua("OnDownLoadProgress", m_nDownLoadingGameID,  -1);//返回进度
@@ -212,6 +218,7 @@ public class GameResUpdate : MonoBehaviour
             }
             else
             {//版本中未包含游戏包，提示联网失败
+                GameResUpdate.m_bDownLoading = false;
                 GameResUpdate.m_nDownLoadingGameID = 0;											//已经处理，清空游戏ID
                 GameResUpdate.m_bDownLoadingUI = false;
                 UnityToLua.ShowMessageBlackPanel(FrameTips.m_strConnectToUpdateServerError, 2);
@@ -235,13 +242,14 @@ public class GameResUpdate : MonoBehaviour
 		}
 
 		// 需要收到热更新回复之后才会改变
-		if( GameResUpdate.m_bDownLoadingUI == true && m_hotUpdateFileSizeSum > 0 && m_wwwHotDown != null)
+		if( m_hotUpdateFileSizeSum > 0 && m_wwwHotDown != null)
 		{
 			float nTot = (float)(m_hotUpdateFileSizeCurrent + fileInfo2Update[m_curDownloadingfile] * m_wwwHotDown.progress);
 			float fP = nTot / m_hotUpdateFileSizeSum;
 			//更新进度
 			GameResUpdate.m_fDownloadResProgress = fP;
-			UnityToLua.CallLua("OnDownLoadProgress", GameResUpdate.m_nDownLoadingGameID, fP);//返回进度
+			if( GameResUpdate.m_bDownLoadingUI == true)
+				UnityToLua.CallLua("OnDownLoadProgress", GameResUpdate.m_nDownLoadingGameID, fP);//返回进度
 		}
 	}
 
@@ -339,6 +347,7 @@ public class GameResUpdate : MonoBehaviour
 			{
 				LogSystem.Log("DownLoad UPDATE_ASSETS_LIST  error:"+versionFile.url + "\n" + versionFile.error);
 				//提示错误，停止更新
+				GameResUpdate.m_bDownLoading = false;
 				GameResUpdate.m_nDownLoadingGameID = 0;
 				GameResUpdate.m_bDownLoadingUI = false;
                 UnityToLua.ShowMessageBlackPanel(FrameTips.m_strDownLoadApkVersionFileError, 2);
@@ -426,6 +435,7 @@ public class GameResUpdate : MonoBehaviour
 	//比较本地文件与服务端文件配置信息
 	public void CompareVersionFile()
 	{
+		this.fileInfo2UpdateKeyList = null;//清空上一次的更新列表
 		if (string.IsNullOrEmpty(m_strServerGameVersion))
 		{
 			LogSystem.Log("==Error CompareVersionFile m_strServerGameVersion IsNullOrEmpty.");
@@ -559,9 +569,11 @@ public class GameResUpdate : MonoBehaviour
 			
 			byte[] data = Encoding.UTF8.GetBytes(savingContent);
 			
-			sWrite.Write(data, 0, data.Length);
-			sWrite.Flush();
-			sWrite.Close();
+			using (sWrite)
+			{
+				sWrite.Write(data, 0, data.Length);
+				sWrite.Flush();
+			}
 		}
 		catch(Exception ex)
 		{
@@ -598,17 +610,24 @@ public class GameResUpdate : MonoBehaviour
         Debug.LogWarning("DownLoadRes 2");
 
         m_curDownloadingfile = fileInfo2UpdateKeyList[0];
-        StartCoroutine(DownLoad(m_assetsUrl + m_ServerResFileVersion[m_curDownloadingfile].downloadName, (WWW w) =>
+        m_coDownLoad = StartCoroutine(DownLoad(m_assetsUrl + m_ServerResFileVersion[m_curDownloadingfile].downloadName, (WWW w) =>
         {
                 if( GameResUpdate.m_nDownLoadingGameID == 0 || m_bForceSopCurrent == true)//如果点击返回了
                 {
+                    return;
+                }
+                if (w.error != null)//下载失败，同超时处理
+                {
+                    LogSystem.Log("DownLoadRes error:" + w.url + "\n" + w.error);
+                    m_bTimeout = true;
                     return;
                 }
                     fileInfo2UpdateKeyList.RemoveAt(0);
                     m_hotUpdateFileSizeCurrent += fileInfo2Update[m_curDownloadingfile];
 
                     ReplaceLocalRes(m_curDownloadingfile, w.bytes);
-                    DownLoadRes();
+                    if (m_bTimeout == false)//写入失败时不再继续
+                        DownLoadRes();
             })
         );
 	}
@@ -635,13 +654,16 @@ public class GameResUpdate : MonoBehaviour
 			{
 				sWrite = new FileStream(m_strGameAssetPath+fileName, FileMode.Truncate);
 			}
-			sWrite.Write (data,0,data.Length);
-			sWrite.Flush();
-			sWrite.Close();
+			using (sWrite)
+			{
+				sWrite.Write (data,0,data.Length);
+				sWrite.Flush();
+			}
 		}
 		catch(Exception ex)
 		{
 			LogSystem.Log(ex.ToString());
+			m_bTimeout = true;//写入失败，同超时处理
 		} 
 	}
 	
@@ -671,14 +693,22 @@ public class GameResUpdate : MonoBehaviour
 		
 		bDisPose = true;
 		www.Dispose();
+		if (m_wwwHotDown == www)
+			m_wwwHotDown = null;
 	}
 
     private void OnResFileDownloaded(WWW w)
     {
         if (GameResUpdate.m_nDownLoadingGameID == 0 || m_bForceSopCurrent == true) return;
+        if (w.error != null)//下载失败，同超时处理
+        {
+            LogSystem.Log("DownLoadRes error:" + w.url + "\n" + w.error);
+            m_bTimeout = true;
+            return;
+        }
         fileInfo2UpdateKeyList.RemoveAt(0);
         m_hotUpdateFileSizeCurrent += fileInfo2Update[m_curDownloadingfile];
         ReplaceLocalRes(m_curDownloadingfile, w.bytes);
-        DownLoadRes();
+        if (m_bTimeout == false) DownLoadRes();
     }
 }

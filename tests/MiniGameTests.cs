@@ -1,5 +1,10 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -95,6 +100,95 @@ public class MiniGameTests
         {
             GameResUpdate.m_nGameList.Clear();
             StandIn.Step();
+        }
+    }
+
+    // Serves game g's update list naming one file of two bytes; gives back the list.
+    string Serve(int g, string assetsUrl, string file)
+    {
+        string dir = Path.Combine(scene.Root, "UpdateServer", g.ToString(), "Android");
+        Directory.CreateDirectory(dir);
+        string list = "[Option]\r\nAssetsUrl=" + assetsUrl + "\r\nVersionUrl=\r\n[Assets]\r\n" + file + "=0,2\r\n";
+        File.WriteAllText(Path.Combine(dir, "AssetsList_1.ini"), list);
+        return list;
+    }
+
+    // Queues game g in the background and runs until its download ends with -1.
+    bool Update(int g, float seconds)
+    {
+        int mark = scene.Log.Length;
+        GameResUpdate.PushGameId(g, false);
+        return scene.RunUntil(() => scene.Log.IndexOf("OnDownLoadProgress " + g + " -1", mark) > 0, seconds);
+    }
+
+    [Fact]
+    public void FailedDownloadsAndWritesLeaveTheGameNotCurrentAndTheQueueMoving()
+    {
+        string served = "file://" + scene.Root + "/UpdateServer/";
+        string game = Path.Combine(scene.Persistent, "43");
+        Serve(43, served + "43", "x_1.u3d");
+        string urls = GameCentreUpdate.urlArray[GameCentreUpdate.s_nURLEnviroment];
+        int mark = scene.Log.Length;
+        try
+        {
+            GameCentreUpdate.urlArray[GameCentreUpdate.s_nURLEnviroment] = served + "none/";
+            GameResUpdate.PushGameId(43, false);
+            Assert.True(scene.RunUntil(() => scene.Log.IndexOf("DownLoad UPDATE_ASSETS_LIST  error", mark) > 0, 5));
+        }
+        finally
+        {
+            GameCentreUpdate.urlArray[GameCentreUpdate.s_nURLEnviroment] = urls;
+        }
+        // The failed version list does not hold up the next update, whose file is not served.
+        Assert.True(Update(43, 5));
+        Assert.False(File.Exists(Path.Combine(game, "x.u3d")));
+        Assert.False(File.Exists(Path.Combine(game, "AssetsList.ini")));
+        // Served now, but a folder stands where it is to be written.
+        File.WriteAllText(Path.Combine(scene.Root, "UpdateServer", "43", "Android", "x_1.u3d"), "ok");
+        Directory.CreateDirectory(Path.Combine(game, "x.u3d"));
+        Assert.True(Update(43, 5));
+        Assert.False(File.Exists(Path.Combine(game, "AssetsList.ini")));
+        Assert.True(GameResUpdate.GameNeedUpdate(43));
+    }
+
+    [Fact]
+    public void AStalledDownloadTimesOutAndTheNextGameGetsNoneOfItsFiles()
+    {
+        // The first request stalls; later ones get two bytes.
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        List<TcpClient> held = new List<TcpClient>();
+        Task.Run(() =>
+        {
+            try
+            {
+                while (true)
+                {
+                    TcpClient client = listener.AcceptTcpClient();
+                    lock (held) { held.Add(client); if (held.Count == 1) continue; }
+                    NetworkStream stream = client.GetStream();
+                    new StreamReader(stream).ReadLine();
+                    stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 2\r\nConnection: close\r\n\r\nok"));
+                }
+            }
+            catch (SocketException) { }
+            catch (System.ObjectDisposedException) { }
+        });
+        try
+        {
+            Serve(41, "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/41", "x_1.u3d");
+            string list = Serve(42, "file://" + scene.Root + "/UpdateServer/42", "y_1.u3d");
+            Directory.CreateDirectory(Path.Combine(scene.Persistent, "42"));
+            File.WriteAllText(Path.Combine(scene.Persistent, "42", "AssetsList.ini"), list);
+            Assert.True(Update(41, 20));
+            // Game 42 is current: nothing of game 41's list comes down into its folder.
+            Assert.True(Update(42, 5));
+            Assert.False(File.Exists(Path.Combine(scene.Persistent, "42", "x.u3d")));
+        }
+        finally
+        {
+            listener.Stop();
+            lock (held) { held.ForEach(c => c.Close()); }
         }
     }
 }
