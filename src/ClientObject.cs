@@ -35,7 +35,7 @@ public class ClientObject : MonoBehaviour
             speed = 0.2f;
             SocketReceive.UpdateDo();
         }
-        speed -= Time.fixedDeltaTime;
+        speed -= Time.deltaTime;
         TimeControl.TC.UpdateTick();
     }
 

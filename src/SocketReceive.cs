@@ -44,7 +44,7 @@ public class SocketReceive
     /// <param name="data">服务器数据</param>
     private static void DoDistribution(byte[] data)//系统方法
     {
-        if (data == null || data.Length < 2)
+        if (data == null || data.Length < headLength)
         {
             return;
         }
@@ -63,6 +63,10 @@ public class SocketReceive
                 Debug.Log("recive a old message:" + abc.nCommand);
                 break;
             case SocketDefine.CMD_GAME_DATA:
+                if (data.Length < nGDHLength)
+                {
+                    break;
+                }
 
                 // 解析GameDataHeader出来
                 byte[] gamedataHeadBuff = new byte[nGDHLength];

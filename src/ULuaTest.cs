@@ -9,8 +9,8 @@ public class ULuaTest : MonoBehaviour
     public string str = "";
 
     /// <summary>
-    /// Runs once at Start. It imports Unity types through luanet and instantiates the loading panel
-    /// from Resources.
+    /// Runs once at Start. It imports Unity types through luanet, instantiates the loading panel
+    /// from Resources and defines the functions the calculate button calls.
     /// </summary>
     private string script = @"
             luanet.load_assembly('UnityEngine')
@@ -24,6 +24,8 @@ public class ULuaTest : MonoBehaviour
 
 			local gg=GameObject.Instantiate(Resources.Load('BY/Panel_Loading'));
 			print('和第四个附件');
+			function luaSum(a, b) return a + b end
+			function luaString(a, b) return a .. b end
 			--local texture = go:AddComponent('Image');
 			--texture.mainTexture = Resources.Load('ipad');
 			--texture:MakePixelPerfect();
@@ -34,6 +36,14 @@ public class ULuaTest : MonoBehaviour
     {
         LS = new LuaState();
         LS.DoString(script);
+    }
+
+    void OnDestroy()
+    {
+        if (LS != null)
+        {
+            LS.Close();
+        }
     }
 
 
@@ -54,8 +64,6 @@ public class ULuaTest : MonoBehaviour
             // matters. The parsed value is not used.
             if (int.TryParse(str1, out nNum) && int.TryParse(str2, out nNum))
             {
-                // GetFunction returns null if the script never defined this name, and func.Call
-                // then throws.
                 func = LS.GetFunction("luaSum");
             }
             else

@@ -237,6 +237,7 @@ public class UnityToLua : MonoBehaviour
             else
             {
                 strAssetsKey = namestrs[0];
+                gamePackageNameDic.TryGetValue(strAssetsKey, out strMapKey);
                 if (!packageDic[AssetsBundleControl.m_nGameID].Contains(strAssetsKey))
                 {
                     AddToPackge(gamePackageNameDic[strAssetsKey], strAssetsKey);//试验阶段
@@ -274,9 +275,9 @@ public class UnityToLua : MonoBehaviour
         }
 
         parentpath = parentpath.Replace("(Clone)", string.Empty);
-        if (!parentsDic.ContainsKey(parentpath))
+        if (!parentsDic.ContainsKey(parentpath) || parentsDic[parentpath] == null)
         {
-            parentsDic.Add(parentpath, GameObject.Find(parentpath).transform);
+            parentsDic[parentpath] = GameObject.Find(parentpath).transform;
         }
         instance.transform.SetParent(parentsDic[parentpath], worldPositionStays);
         instance.anchoredPosition3D = MethodLibrary.StrToVec3(point);//显示出创建的图片
@@ -307,6 +308,7 @@ public class UnityToLua : MonoBehaviour
             else
             {
                 strAssetsKey = namestrs[0];
+                gamePackageNameDic.TryGetValue(strAssetsKey, out strMapKey);
                 if (!packageDic[AssetsBundleControl.m_nGameID].Contains(strAssetsKey))
                 {
                     AddToPackge(gamePackageNameDic[strAssetsKey], strAssetsKey);//试验阶段
@@ -344,9 +346,9 @@ public class UnityToLua : MonoBehaviour
         }
         
         parentpath = parentpath.Replace("(Clone)", string.Empty);
-        if (!parentsDic.ContainsKey(parentpath))
+        if (!parentsDic.ContainsKey(parentpath) || parentsDic[parentpath] == null)
         {
-            parentsDic.Add(parentpath, GameObject.Find(parentpath).transform);
+            parentsDic[parentpath] = GameObject.Find(parentpath).transform;
         }
         instance.transform.SetParent(parentsDic[parentpath], worldPositionStays);
         instance.anchoredPosition3D = point;
@@ -683,7 +685,7 @@ public class UnityToLua : MonoBehaviour
     public static bool IsDownLoadingGame(int nGameId)
     {
         bool bBool = true;
-        bool bResult = (GameResUpdate.m_nDownLoadingGameID == 0) ? false : (GameResUpdate.m_bDownLoadingUI == bBool);
+        bool bResult = (GameResUpdate.m_nDownLoadingGameID != nGameId) ? false : (GameResUpdate.m_bDownLoadingUI == bBool);
         LogSystem.Log("IsDownLoadingGame:" + bResult);
         return bResult;
     }
@@ -898,8 +900,9 @@ public class UnityToLua : MonoBehaviour
         {
             if (st.TextureObj != null)
             {
-                Debug.Log("获得图片：" + st.URL + " width: " + www.texture.width);
-                st.TextureObj.GetComponent<RawImage>().texture = www.texture;       
+                Texture2D texture = www.texture;
+                Debug.Log("获得图片：" + st.URL + " width: " + texture.width);
+                st.TextureObj.GetComponent<RawImage>().texture = texture;       
             }
 
             if (!string.IsNullOrEmpty(st.DownloadPath))

@@ -109,6 +109,8 @@ function Send(body, f, ...) BuYuLuaProtol.LuaSendData = body f(...) end
         Connect(server.Port);
         Assert.True(Until("got.timeout"));
         Assert.Null(Lua("got.connected"));
+        Do("Unity_DisConnect()");
+        Assert.Equal(1L, Lua("got.disconnect"));
     }
 
     [Fact]
@@ -127,6 +129,28 @@ function Send(body, f, ...) BuYuLuaProtol.LuaSendData = body f(...) end
             client.GetStream().Write(BitConverter.GetBytes(-1), 0, 4);
             Assert.True(Until("got.disconnect"));
             Assert.Equal(0L, Lua("Unity_GetConnected()"));
+        }
+        listener.Stop();
+    }
+
+    [Fact]
+    public void PacketsShorterThanTheirHeaderAreDroppedAndTheNextOneArrives()
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        Connect(((IPEndPoint)listener.LocalEndpoint).Port);
+        using (TcpClient client = listener.AcceptTcpClient())
+        {
+            Assert.True(Until("got.connected"));
+            // 5 bytes; a game-data packet (1039) of a bare HEAD_BASE; then a whole packet, command 7.
+            byte[] frames = Convert.FromHexString("05000000" + "0000000000"
+                + "0b000000" + "0000000000000000000f04"
+                + "0d000000" + "0000000000000000000700" + "6f6b");
+            client.GetStream().Write(frames, 0, frames.Length);
+            Assert.True(Until("got.pack"));
+            Assert.Equal("7:6f6b", Lua("got.pack"));
+            Assert.Null(Lua("got.game"));
+            Do("Unity_DisConnect()");
         }
         listener.Stop();
     }
