@@ -94,13 +94,17 @@ public class BYLogin : MonoBehaviour {
                     // Empty user name or password is ignored and no login is sent.
                     if (userName.text == string.Empty || userPassword.text == string.Empty)
                         return;
-                    UnityToLua.CallLua(string.Empty, "Login", null);
+                    UnityToLua.CallLua(string.Empty, "Login", new object[]{ userName.text, userPassword.text });
                     Waiting.WaitStatus(true);
                 }
                 else if (Convert.ToInt32(Getargs[0]) == 1)
                 {
                     // Login success closes this panel and opens the menu.
                     FastGame();
+                }
+                else if (Convert.ToInt32(Getargs[0]) == -1)
+                {
+                    Waiting.WaitStatus(false);
                 }
                 break;
             case UIButtonType.bt_DisConnect:

@@ -29,12 +29,13 @@ public class DownLoadLanguage : MonoBehaviour
     {
         WWW Asset = new WWW(url);
         yield return Asset;
-        if (Asset.isDone)
+        // A missing or unreadable bundle loads as null and is skipped.
+        if (Asset.isDone && Asset.assetBundle != null)
         {
             Language.La.SetLanguage(Asset.assetBundle);
+            Asset.assetBundle.Unload(false);
         }
 
-        Asset.assetBundle.Unload(false);
         Asset.Dispose();
         // Clearing the flag lets the next pending name load.
         isLoading = false;

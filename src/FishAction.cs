@@ -56,6 +56,7 @@ public class FishAction : MonoBehaviour, IPointerClickHandler, IPointerDownHandl
         if(clickdis>0)
         {
             UnityToLua.CallLua("OnDoubleClickFish",int.Parse(my.name),this.gameObject);
+            clickdis = 0;
         }
         else
         {

@@ -54,13 +54,14 @@ public class Language
         languageDic.Clear();
         TextAsset keyAsset = Asset.LoadAsset("Language", typeof(TextAsset)) as TextAsset;
 
-        // The first line is a header and is skipped. Each line is key,value. Text after a second
-        // comma is dropped, and a duplicate key throws from Add.
+        // The first line is a header and is skipped. Each line is key,value; a line without a comma
+        // is skipped. Text after a second comma is dropped, and a duplicate key throws from Add.
         string[] strs = keyAsset.text.Trim().Split('\n');
         for (int i = 1; i < strs.Length; i++)
         {
             string[] colums = strs[i].Split(',');
-            languageDic.Add(colums[0], colums[1]);
+            if (colums.Length > 1)
+                languageDic.Add(colums[0], colums[1]);
 
         }
         // Listeners are notified only after the font and the dictionary have been replaced.

@@ -18,8 +18,11 @@ public class LanguageItem : MonoBehaviour
             Language.Init();
 
        
-        // The text is first set when a language bundle finishes loading, not here.
+        // The text is set here when the loaded language already has the key, and again each time
+        // a language bundle finishes loading.
         Language.La.listenHand += RefreshThis;
+        if (Language.La.GetLanguage(key) != string.Empty)
+            RefreshThis();
 
 
     }

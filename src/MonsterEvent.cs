@@ -124,6 +124,10 @@ public class MonsterEvent : MonoBehaviour {
             {
                 this.transform.localScale = new Vector3(-1, 1, 1);
             }
+            else if (dirVec.x < 0)
+            {
+                this.transform.localScale = new Vector3(1, 1, 1);
+            }
         }
         this.targetPosition = targetPosition;
         needMove = true;

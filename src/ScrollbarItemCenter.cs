@@ -86,8 +86,8 @@ public class ScrollbarItemCenter : MonoBehaviour
         }
         else
         {
-            // Reversed order assumes exactly 6 items, so index 5 maps to 0.
-            sc.value = (5 - passPoint) * (1.0f / (tagScals.Count - 1));
+            // Reversed order: the last index maps to 0.
+            sc.value = (tagScals.Count - 1 - passPoint) * (1.0f / (tagScals.Count - 1));
         }
         for (int i = 0; i < tagScals.Count; i++)
         {

@@ -96,7 +96,7 @@ public class UIClient : MonoBehaviour
                         break;
 
                     object[] info = new object[]{ userName.text, userPassword.text };
-                    UnityToLua.CallLua(string.Empty, "Login", null);
+                    UnityToLua.CallLua(string.Empty, "Login", info);
                     Waiting.WaitStatus(true);
                 }
                 else if (Convert.ToInt32(Getargs[0]) == 1)

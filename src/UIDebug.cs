@@ -124,7 +124,7 @@ public class UIDeBug : MonoBehaviour
     void Update()
     {
         timeleft -= Time.deltaTime;
-        accum += Time.timeScale / Time.deltaTime;
+        accum += Time.deltaTime > 0 ? Time.timeScale / Time.deltaTime : 0;
         ++frames;
 
         if (timeleft < 0)

@@ -174,11 +174,13 @@ public class UIPanelControl : MonoBehaviour
         // and the failure then ends up in the catch below.
         string filePath = Application.streamingAssetsPath;
         WWW www = new WWW(picUrl);
-        // Waits for the download to finish. A failed request still reaches the try block, and
-        // errors from reading the texture are logged there.
+        // Waits for the download to finish. A failed request and errors from reading the texture
+        // are logged in the catch below, and nothing is saved.
         yield return www;
         try
         {
+            if (www.error != null)
+                throw new System.Exception(www.error);
             Texture2D ntex = www.texture;
             byte[] buf=null;
             // The check is on the format name: any name containing "A" counts as having alpha and
@@ -219,6 +221,7 @@ public class UIPanelControl : MonoBehaviour
         {
             UIDeBug.Log("DownLoadError::"+e);
         }
+        www.Dispose();
     }
 /// <summary>
     /// 创建面板

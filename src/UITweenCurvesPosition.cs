@@ -143,6 +143,7 @@ using FENVEVEX;
         public void ResetToStart()
         {
                 transform.localPosition = beginposition;
+            curveSpeed = 0f;
             timeSpeed = 0f;
         }
     }

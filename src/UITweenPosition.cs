@@ -13,7 +13,7 @@ using FENVEVEX;
         //目标位置
         public Transform tagetObj;
         //是否播放完成后清除
-        private bool finishDestroy;
+        public bool finishDestroy;
 
         //UI用
         private RectTransform RectT;
@@ -46,6 +46,11 @@ using FENVEVEX;
         {
             isbegin = false;
             Play();
+        }
+        //停用时回到起点, 再次启用从原起点播放
+        void OnDisable()
+        {
+            ResetToStart();
         }
         //为NGUIbutton设置坐标
         public void Setpoint(float x,float y,float z)

@@ -42,6 +42,11 @@ using FENVEVEX;
             isbegin = false;
             Play();
         }
+        //停用时回到起点, 再次启用从原起点播放
+        void OnDisable()
+        {
+            ResetToStart();
+        }
         //为了实现 activeInHierarchy = false 重复执行
         public void Play()
         {

@@ -29,9 +29,8 @@ public class WebLoad : MonoBehaviour
         {
             map.LoadURL(url);
             Vector2 scaleWight = ScreenWide.GetScreenWide();
-            // Left, top and right margins are multiplied by the screen scale factor; the bottom
-            // margin uses rect.w as it stands.
-            map.SetMargins((int)(rect.x * scaleWight.x), (int)(rect.y * scaleWight.y), (int)(rect.z * scaleWight.x), (int)(rect.w));
+            // The margins are multiplied by the screen scale factor.
+            map.SetMargins((int)(rect.x * scaleWight.x), (int)(rect.y * scaleWight.y), (int)(rect.z * scaleWight.x), (int)(rect.w * scaleWight.y));
             map.SetVisibility(true);
             map.setCallback(m_callback);
 

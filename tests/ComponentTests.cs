@@ -76,7 +76,11 @@ public class ComponentTests : System.IDisposable
         curves.curve2 = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 1), new Keyframe(1, 0));
         curves.dela = -0.3f;
         curves.finishDestroy = true;
-        scale.Speed = pos.Speed = rot.Speed = curves.Speed = 2;
+        UITweenPosition once = Off<UITweenPosition>("once");
+        once.tagetPosition = new Vector3(0, 50, 0);
+        UITweenRotation turn = once.gameObject.AddComponent<UITweenRotation>();
+        turn.tagetRotation = new Vector3(0, 0, 90);
+        scale.Speed = pos.Speed = rot.Speed = curves.Speed = once.Speed = turn.Speed = 2;
 
         AnimPlay fx = Off<AnimPlay>("fx9");
         GameObject spark = Make("spark", parent: fx.transform);
@@ -127,6 +131,11 @@ public class ComponentTests : System.IDisposable
         }, 5));
         Assert.True(side > 40);
         Assert.True(hide && off && off.gameObject.activeSelf && stopped);
+        // Finished once tweens play again from their own start when shown again.
+        Assert.Equal(new Vector3(0, 50, 90), new Vector3(0, once.transform.localPosition.y, once.transform.localEulerAngles.z));
+        once.gameObject.SetActive(false);
+        once.gameObject.SetActive(true);
+        Assert.Equal(Vector3.zero, new Vector3(0, once.transform.localPosition.y, once.transform.localEulerAngles.z));
 
         fx.gameObject.SetActive(false);
         fx.gameObject.SetActive(true);
@@ -175,6 +184,8 @@ public class ComponentTests : System.IDisposable
         float firstClick = Time.unscaledTime;
         StandIn.Click(clicked.gameObject);
         Assert.EndsWith("OnDoubleClickFish 1 1;", Calls());
+        StandIn.Click(clicked.gameObject);
+        Assert.DoesNotContain("Double", Calls());
         plain.BeDie();
         dying.BeDie();
         Assert.False(plain.gameObject.activeSelf || plain.GetComponent<Collider>().enabled);
@@ -226,6 +237,8 @@ public class ComponentTests : System.IDisposable
         Assert.Equal(new Vector3(-1, 1, 1), ant.transform.localScale);
         Assert.True(scene.RunUntil(() => ant.transform.localPosition == new Vector3(100, 50, 5) && spider.transform.localPosition.y == -30, 2));
         Assert.Equal(new Vector3(0, 72, -100), line.GetPosition(1));
+        ant.MoveTo("0,50,5");
+        Assert.Equal(Vector3.one, ant.transform.localScale);
         ant.RegisterButtonClickEvent();
         StandIn.Click(ant.gameObject);
         Assert.Equal("OnMonsterClicked 21 ant;", Calls());

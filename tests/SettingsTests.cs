@@ -123,6 +123,7 @@ public class SettingsTests
         GameObject icon = new GameObject("lang_icon", typeof(Image), typeof(LanguageItem));
         label.GetComponent<LanguageItem>().key = icon.GetComponent<LanguageItem>().key = "ok";
         Text text = label.GetComponent<Text>();
+        GameObject late = null;
         try
         {
             Assert.True(scene.RunUntil(() => text.text == "确定", 3));
@@ -130,17 +131,26 @@ public class SettingsTests
             Assert.Same(Language.La.fonts, text.font);
             Font font = text.font;
 
-            // A bundle with no font and no sprite: the text changes, the font stays, the sprite goes.
-            File.WriteAllText(scene.Root + "/Assets/StreamingAssets/english", "=== assets/language/language.txt\nkey,value\nok,OK\n");
+            // A missing bundle loads nothing and the next one still loads. A bundle with no font, no
+            // sprite and a blank and a comma-less line: the text changes, the font stays, the sprite goes.
+            File.WriteAllText(scene.Root + "/Assets/StreamingAssets/english", "=== assets/language/language.txt\nkey,value\n\nnote\nok,OK\n");
+            Language.La.ChangeLanguage("none");
+            StandIn.Step();
             Language.La.ChangeLanguage("english");
             Assert.True(scene.RunUntil(() => text.text == "OK", 3));
             Assert.Same(font, text.font);
             Assert.Null(icon.GetComponent<Image>().sprite);
+            // An item made after the load shows its text at once.
+            late = new GameObject("lang_late", typeof(Text), typeof(LanguageItem));
+            late.GetComponent<LanguageItem>().key = "ok";
+            StandIn.Step();
+            Assert.Equal("OK", late.GetComponent<Text>().text);
         }
         finally
         {
             UnityEngine.Object.Destroy(label);
             UnityEngine.Object.Destroy(icon);
+            UnityEngine.Object.Destroy(late);
             StandIn.Step();
             Language.La = before;
         }
@@ -269,7 +279,7 @@ public class SettingsTests
             web.Load(missing);
             Assert.True(view.visibility);
             Assert.Equal(new[] { 480, 540, 240, 270 }, view.margins);
-            Assert.Equal(new[] { 480, 540, 240, 0 }, page.GetComponent<WebViewBehavior>().margins);
+            Assert.Equal(new[] { 480, 540, 240, 270 }, page.GetComponent<WebViewBehavior>().margins);
             Assert.True(scene.RunUntil(() => Since(from).Contains("call onLoadFinish : " + url) && Since(from).Contains("call onLoadFail : " + missing), 3));
             Assert.True(Since(from).IndexOf("call onLoadStart : " + url) < Since(from).IndexOf("call onLoadFinish : " + url));
             Assert.Contains("call onLoadStart : " + missing, Since(from));

@@ -74,7 +74,7 @@ public class UIPanelTests : IDisposable
     {
         GameServer server = new GameServer(0);
         server.Start();
-        UnityToLua.luaMgr.DoString("_G[''] = function(name) Unity_Log('Lua got ' .. name) end");
+        UnityToLua.luaMgr.DoString("_G[''] = function(name, a) Unity_Log('Lua got ' .. name .. ' ' .. a[0] .. '/' .. a[1]) end");
         try
         {
             StandIn.Click(DebugButton("updateAsset"));
@@ -94,10 +94,23 @@ public class UIPanelTests : IDisposable
             login.userPassword.text = "secret";
             Click("login");
             Assert.True(wait.activeSelf);
-            Assert.Contains("Lua got Login", scene.Log);
+            Assert.Contains("Lua got Login player/secret", scene.Log);
+            UIManager.MessageHashDistribute(UIButtonType.bt_Login, -1);
+            Assert.False(wait.activeSelf);
 
             Click("disConnect");
             Assert.False(ClientConnect.Instance.clientSocket.Connected);
+
+            // The login screen hands the user name and password to the script.
+            UIClient client = new GameObject("client", typeof(UIClient)).GetComponent<UIClient>();
+            client.userName = client.gameObject.AddComponent<InputField>();
+            client.userPassword = new GameObject("password", typeof(InputField)).GetComponent<InputField>();
+            client.userName.text = "ann";
+            client.userPassword.text = "pw";
+            UIManager.MessageHashDistribute(UIButtonType.bt_Login, null);
+            UnityEngine.Object.Destroy(client.gameObject);
+            UnityEngine.Object.Destroy(client.userPassword.gameObject);
+            Assert.Contains("Lua got Login ann/pw", scene.Log);
         }
         finally
         {
