@@ -56,7 +56,7 @@ public class APKUpdate : MonoBehaviour
         }
         else
         {
-            m_nLocalGameBigVersion = (int)(float.Parse(UnityEngine.Application.version));
+            m_nLocalGameBigVersion = int.Parse(UnityEngine.Application.version.Split('.')[0]);
         }
 
         LogSystem.Log("------Application.version: " + m_nLocalGameBigVersion);
@@ -122,6 +122,7 @@ public class APKUpdate : MonoBehaviour
     {
         if (m_strInstallURL == string.Empty)
         {
+            GameCentreUpdate.SetGamePhase(GamePhase.GamePhase_HallUpdate);
             return;
         }
         Debug.Log("CheckUsingLocalAPKorDownload m_strInstallURL:" + m_strInstallURL);

@@ -134,6 +134,8 @@ public class AssetsBundleControl : MonoBehaviour
     {
         if (GameABManiFest.ContainsKey(url))
         {
+            UnityToLua.HideMessageBlackPanel();
+            StopCoroutine("CheckLoadGameAssetsTimeOut");
             yield break;
         }
 
@@ -340,6 +342,7 @@ public class AssetsBundleControl : MonoBehaviour
             if (IsInWindowsEditor())
             {
                 Debug.Log("编辑器模式！！！！");
+                finish = true;
                 UTL.InitLua();
                 yield break;
             }
@@ -408,7 +411,7 @@ public class AssetsBundleControl : MonoBehaviour
 
             UnityToLua.ShowMessageBlackPanel(FrameTips.m_strLoadingGameFile, 60);
 
-            StartCoroutine(LoadGameAssetBundle(GameAssetsPath+"StreamingAssets"));
+            StartCoroutine("LoadGameAssetBundle", GameAssetsPath+"StreamingAssets");
         }
     }
 

@@ -44,6 +44,10 @@ public class ConnectUpdate
     /// </summary>
     private bool getHead = false;
     /// <summary>
+    /// 连接尚未回调
+    /// </summary>
+    private bool connecting = false;
+    /// <summary>
     /// 长度
     /// </summary>
     private int lLen = 0;
@@ -82,6 +86,7 @@ public class ConnectUpdate
             ip = hostEntry.AddressList[0];
         }
         Debug.LogFormat("版本更新服务器=========>IP={0}:{1}\tGameID={2}\tPlatform={3}", ip, Port, gameid, lplatform);
+        connecting = true;
         clientSocket.BeginConnect(ip, Port, ConnectCallback, clientSocket);
         // After 3 time units CheckConnect runs; whichever of it and ConnectCallback first sets
         // haddone decides the outcome.
@@ -93,10 +98,10 @@ public class ConnectUpdate
     /// </summary>
     public void CheckConnect()
     {
-        // The connect callback has already handled this attempt.
-        if (haddone)
+        // The connect callback has already handled this attempt, or is about to.
+        if (haddone || !connecting)
             return;
-        if (!clientSocket.Connected)
+        if (clientSocket.Connected)
             return;
 
         // Claims the attempt so the connect callback returns early and the version check is not
@@ -111,6 +116,8 @@ public class ConnectUpdate
         {
             GameCentreUpdate.CheckVersion(-1, -1);
         }
+        // Closing the hanging socket ends the connect; its callback then clears haddone.
+        DisConnect();
         LogSystem.Log("CheckConnect 连接版本服务器超时！");
     }
 
@@ -129,9 +136,14 @@ public class ConnectUpdate
     //异步回调  
     private void ConnectCallback(IAsyncResult asyncConnect)
     {
-        // Only the first of this callback and CheckConnect acts on the attempt.
+        connecting = false;
+        // Only the first of this callback and CheckConnect acts on the attempt; once CheckConnect
+        // has reported it, the attempt is over and another may start.
         if (haddone)
+        {
+            haddone = false;
             return;
+        }
         haddone = true;
         if (clientSocket.Connected)
         {
@@ -139,6 +151,7 @@ public class ConnectUpdate
             myClientSocket.EndConnect(asyncConnect);
             SendData();
             Debug.Log("数据更新服务器连接成功！");
+            getHead = false;
             //异步接收请求头
             clientSocket.BeginReceive(headData, 0, headData.Length, SocketFlags.None, RecvHeader, clientSocket);
             // If no two-byte header arrives within 3 time units, HeadTimeOut reports -1, -1.
@@ -193,6 +206,9 @@ public class ConnectUpdate
 
             if (lLen == 2)
             {
+                // HeadTimeOut has already reported this check as failed.
+                if (getHead)
+                    return;
                 getHead = true;
                 lLen = 0;
                 // The header is a 16-bit body length in the platform's byte order, so a body can
@@ -308,6 +324,10 @@ public class ConnectUpdate
             // Cleared only when a live socket was closed, which allows another connect attempt.
             haddone = false;
             Debug.Log("已经成功断开连接。 By ConnectedUpdate");
+        }
+        else if (clientSocket != null)
+        {
+            clientSocket.Close();
         }
     }
 

@@ -164,6 +164,7 @@ public class GameCentreInit : MonoBehaviour
             {
                 LogSystem.Log((int)m_enAssetInitID + "  GetManifestFileInAsset error:" + STREAMING_ASSETS_NAME + "\n" + wwwStreamingAssets.error);
                 GameCentreUpdate.ShowErrByMessageBox("获取安装包预置文件信息失败!", true);
+                wwwStreamingAssets.Dispose();
             }
             else
             {

@@ -35,7 +35,7 @@ public class MyIniFile
                 }
                 else
                 {
-                    if (strArray[i].Trim().Length > 0)
+                    if (strArray[i].Contains("="))
                     {
                         string[] values = strArray[i].Trim().Split('=');
                         if (dic.ContainsKey(values[0]))
@@ -72,7 +72,7 @@ public class MyIniFile
                 else
                 {
                     if ((strArray[i].Trim().Length > 0)
-                        && (strArray[i].Trim().Contains(key + "=")))
+                        && (strArray[i].Trim().StartsWith(key + "=")))
                     {
                         value = (strArray[i].Trim().Replace(key + "=", string.Empty));
                         break;

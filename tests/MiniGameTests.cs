@@ -1,4 +1,6 @@
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
@@ -76,6 +78,76 @@ public class MiniGameTests
         GameObject waiting = GameObject.Find("UIS/Canvas/Panel/panel_centerfront/Waiting");
         Assert.Equal(FrameTips.m_strConnectToUpdateServerError, waiting.transform.Find("message").GetComponent<Text>().text);
         Assert.True(scene.RunUntil(() => !waiting.activeSelf, 3));
+    }
+
+    [Fact]
+    public void ASilentLinkAfterAnAnsweredCheckAndAHangingConnectEachEndInMinusOne()
+    {
+        // The boot's checks had answers. One listener takes the link and never answers; the other's
+        // one-place queue is taken, so a connect to it hangs.
+        TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+        silent.Start();
+        Socket full = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+        full.Bind(new IPEndPoint(IPAddress.Loopback, 0));
+        full.Listen(0);
+        TcpClient queued = new TcpClient();
+        queued.Connect((IPEndPoint)full.LocalEndPoint);
+        int mark = scene.Log.Length;
+        try
+        {
+            Time.timeScale = 10;
+            GameResUpdate.m_nDownLoadingGameID = 5;
+            ConnectUpdate.Instance._bGameResUpdate = true;
+            ConnectUpdate.Instance.ConnectUpdateServer("127.0.0.1", ((IPEndPoint)silent.LocalEndpoint).Port, 1005, GameCentreUpdate.m_myPlatformID);
+            Assert.True(scene.RunUntil(() => scene.Log.IndexOf("HeadTimeOut", mark) > 0, 3));
+            ConnectUpdate.Instance.DisConnect();
+            ConnectUpdate.Instance.ConnectUpdateServer("127.0.0.1", ((IPEndPoint)full.LocalEndPoint).Port, 1005, GameCentreUpdate.m_myPlatformID);
+            Assert.True(scene.RunUntil(() => scene.Log.IndexOf("CheckConnect", mark) > 0, 3));
+            Assert.Equal(2, scene.Log.Substring(mark).Split("BigVersion= -1  AssetsVersion= -1").Length - 1);
+        }
+        finally
+        {
+            Time.timeScale = 1;
+            ConnectUpdate.Instance.DisConnect();
+            queued.Close();
+            full.Close();
+            silent.Stop();
+            scene.RunUntil(() => false, 0.5f);
+        }
+    }
+
+    [Fact]
+    public void ALoadPastItsTimeoutStopsAndOneAlreadyLoadedIsNotFailedLater()
+    {
+        // Fifteen seconds of game time pass in one frame, before the loader's next step.
+        string manifest = AppConst.mLluaPath + "119/StreamingAssets";
+        int mark = scene.Log.Length;
+        try
+        {
+            Time.timeScale = 1000;
+            AssetsBundleControl.m_nGameID = 119;
+            AssetsBundleControl.m_bLoadGameAB = true;
+            StandIn.Step();
+            StandIn.Step();
+            StandIn.Step();
+            Assert.Equal(0, AssetsBundleControl.m_nGameID);
+            Assert.Empty(AssetsBundleControl.GameAssetsDic);
+            Assert.DoesNotContain("StartGame", scene.Log.Substring(mark));
+
+            GameCentreUpdate.ABC.GameABManiFest[manifest] = null;
+            AssetsBundleControl.m_nGameID = 119;
+            AssetsBundleControl.m_bLoadGameAB = true;
+            StandIn.Step();
+            StandIn.Step();
+            Assert.Equal(119, AssetsBundleControl.m_nGameID);
+            Assert.True(GameCentreUpdate.ABC.GameABManiFest.ContainsKey(manifest));
+        }
+        finally
+        {
+            Time.timeScale = 1;
+            GameCentreUpdate.ABC.GameABManiFest.Remove(manifest);
+            AssetsBundleControl.m_nGameID = 0;
+        }
     }
 
     [Fact]

@@ -25,6 +25,14 @@ public class MyIniFileTests
     }
 
     [Fact]
+    public void ALineWithoutEqualsInTheSectionIsSkipped()
+    {
+        Dictionary<string, string> items = new Dictionary<string, string>();
+        MyIniFile.GetAllSectionsItems(Ini.Replace("[Assets]\r\n", "[Assets]\r\n; bundles\r\n"), "Assets", ref items);
+        Assert.Equal(2, items.Count);
+    }
+
+    [Fact]
     public void SplitsOnCarriageReturnOnly()
     {
         // Without CR line ends the whole file is one line, and no section starts.

@@ -35,6 +35,24 @@ public class UpdateTests
     }
 
     [Fact]
+    public void AThreePartAppVersionIsComparedByItsFirstPart()
+    {
+        string version = StandIn.Version;
+        int mark = scene.Log.Length;
+        try
+        {
+            StandIn.Version = "1.2.3";
+            APKUpdate.Instance.GetAPKVersionFiles();
+            Assert.True(scene.RunUntil(() => scene.Log.IndexOf("版本一致无需更新.Server:1 Local:1", mark) > 0));
+        }
+        finally
+        {
+            StandIn.Version = version;
+            GameCentreUpdate.SetGamePhase(GamePhase.GamePhase_InHall);
+        }
+    }
+
+    [Fact]
     public void ANewBigVersionAsksThenDownloadsAndInstallsTheApk()
     {
         string apk = Path.Combine(scene.Persistent, "1", "hall.apk");
