@@ -71,6 +71,7 @@ public class GameCentreUpdate : MonoBehaviour
     bool m_bTimeout = false;
     private static int m_LastCheckProgress = 0;
     private static float m_noProgressElapsedTime = 0;
+    private static readonly object m_noProgressLock = new object();
     ///////////////////////////////////////////////////////////////////////////////////////////////////
     private static Dictionary<int, string> GUIMsgLines = new Dictionary<int, string>();
     private static Dictionary<int, string> GUILOGLines = new Dictionary<int, string>();
@@ -434,6 +435,10 @@ public class GameCentreUpdate : MonoBehaviour
         {
             return "/Android/";
         }
+        if (UnityEngine.Application.platform == RuntimePlatform.IPhonePlayer)
+        {
+            return "/iOS/";
+        }
 		
 		return "/Windows/";
     }
@@ -543,7 +548,13 @@ public class GameCentreUpdate : MonoBehaviour
         StartCoroutine(DownLoad(m_assetsUrl + m_ServerResFileVersion[m_curDownloadingfile].downloadName, (w) =>{
             fileInfo2UpdateKeyList.RemoveAt(0);
             m_hotUpdateFileSizeCurrent += fileInfo2Update[m_curDownloadingfile];
-            ReplaceLocalRes(m_curDownloadingfile /*localFileName*/, w.bytes);
+            // A file unlike the list's MD5, or one that cannot be saved, stops the update before the
+            // local list is written, so it is fetched again.
+            if (!IsServerMd5(m_curDownloadingfile, w.bytes) || !ReplaceLocalRes(m_curDownloadingfile /*localFileName*/, w.bytes))
+            {
+                ShowErrByMessageBox("更新资源失败!");
+                return;
+            }
             DownLoadRes();
         }));                            
     }
@@ -559,7 +570,7 @@ public class GameCentreUpdate : MonoBehaviour
             GUILOG(1, "HotDown: " + m_wwwHotDown.url + "\n CurrentFileSize:" + m_hotUpdateFileSizeCurrent + " %:" + curPercent);            
             m_fHallDownloadResProgress = curPercent;
 
-            m_noProgressElapsedTime += Time.deltaTime;
+            lock (m_noProgressLock) { m_noProgressElapsedTime += Time.deltaTime; }
             if (m_bTimeout)
             {
                 LogSystem.Log("下载资源已超时!\n资源名:" + m_wwwHotDown.url);
@@ -585,7 +596,7 @@ public class GameCentreUpdate : MonoBehaviour
         }
     }
 
-    public static void ReplaceLocalRes(string fileName, byte[] data)
+    public static bool ReplaceLocalRes(string fileName, byte[] data)
     {
         try
         {
@@ -593,16 +604,18 @@ public class GameCentreUpdate : MonoBehaviour
             if (!IsInsideAssetPath(saveFilePath))
             {
                 LogSystem.Log("ReplaceLocalRes path outside asset folder: " + fileName);
-                return;
+                return false;
             }
             FileStream fs = File.Create(saveFilePath);
             fs.Write(data, 0, data.Length);
             fs.Flush();
             fs.Close();
+            return true;
         }
         catch (Exception e)
         {
             LogSystem.Log(e.ToString());
+            return false;
         }
     }
 
@@ -633,6 +646,17 @@ public class GameCentreUpdate : MonoBehaviour
             ? Directory.GetCurrentDirectory().TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar
             : Path.GetFullPath(m_strGameAssetPath);
         return Path.GetFullPath(filePath).StartsWith(basePath, StringComparison.Ordinal);
+    }
+
+    private bool IsServerMd5(string fileName, byte[] data)
+    {
+        string md5 = BitConverter.ToString(new MD5CryptoServiceProvider().ComputeHash(data)).Replace("-", string.Empty);
+        if (md5.Equals(m_ServerResFileVersion[fileName].md5, StringComparison.OrdinalIgnoreCase))
+        {
+            return true;
+        }
+        LogSystem.Log("更新资源MD5不符:" + fileName);
+        return false;
     }
 
     public static string GetFileMd5(string file)
@@ -708,7 +732,7 @@ public class GameCentreUpdate : MonoBehaviour
         if (nCurrentProgress > m_LastCheckProgress)
         {
             m_LastCheckProgress = nCurrentProgress;
-            m_noProgressElapsedTime = 0;
+            lock (m_noProgressLock) { m_noProgressElapsedTime = 0; }
         }
         else if (m_noProgressElapsedTime >= 20f)
         {
@@ -768,7 +792,11 @@ public class GameCentreUpdate : MonoBehaviour
     {
         fileInfo2UpdateKeyList.RemoveAt(0);
         m_hotUpdateFileSizeCurrent += fileInfo2Update[m_curDownloadingfile];
-        ReplaceLocalRes(m_curDownloadingfile /*localFileName*/, w.bytes);
+        if (!IsServerMd5(m_curDownloadingfile, w.bytes) || !ReplaceLocalRes(m_curDownloadingfile /*localFileName*/, w.bytes))
+        {
+            ShowErrByMessageBox("更新资源失败!");
+            return;
+        }
         DownLoadRes();
     }
 

@@ -1,4 +1,9 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -32,6 +37,57 @@ public class UpdateTests
         Assert.True(StandIn.QuitRequested);
         StandIn.QuitRequested = false;
         StandIn.Step();
+    }
+
+    [Fact]
+    public void AFileUnlikeItsMd5OrOneThatCannotBeSavedStopsTheUpdateBeforeTheListIsWritten()
+    {
+        // One listed file changed on the way; one lies in a folder the client lacks.
+        string folder = Path.Combine(scene.Root, "hot") + "/";
+        string served = Path.Combine(scene.Root, "hotserved", "1", "Android");
+        Directory.CreateDirectory(folder);
+        Directory.CreateDirectory(Path.Combine(served, "sub"));
+        File.WriteAllText(Path.Combine(served, "a_2"), "changed");
+        File.WriteAllText(Path.Combine(served, "sub", "b_2"), "new");
+        string list = Path.Combine(scene.Persistent, "1", "AssetsList.ini");
+        string listText = File.ReadAllText(list);
+        string assetPath = GameCentreUpdate.m_strGameAssetPath;
+        string serverText = GameCentreUpdate.m_strServerGameVersion;
+        GameCentreUpdate update = GameCentreUpdate.Instance;
+        var serverFiles = new Dictionary<string, HotUpdateFileInfo>(update.m_ServerResFileVersion);
+        var localFiles = new Dictionary<string, HotUpdateFileInfo>(update.m_LocalResVersion);
+        Func<string, string> md5 = text => BitConverter.ToString(MD5.HashData(Encoding.UTF8.GetBytes(text))).Replace("-", "");
+        try
+        {
+            GameCentreUpdate.m_strGameAssetPath = folder;
+            foreach (string entry in new[] { "a_2=" + md5("sent") + ",4", "sub/b_2=" + md5("new") + ",3" })
+            {
+                update.m_ServerResFileVersion.Clear();
+                update.m_LocalResVersion.Clear();
+                GameCentreUpdate.m_strServerGameVersion = "[Option]\r\nAssetsUrl=file://" + scene.Root + "/hotserved/\r\n[Assets]\r\n" + entry + "\r\n";
+                update.CompareVersionFile();
+                typeof(GameCentreUpdate).GetMethod("DownLoadRes", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(update, null);
+                Assert.True(scene.RunUntil(() => AskPanel != null, 3));
+                update.StopTimeoutCheck();
+                StandIn.Click(AskPanel.transform.Find("ok").gameObject);
+                StandIn.QuitRequested = false;
+                StandIn.Step();
+            }
+            Assert.False(File.Exists(folder + "a"));
+            Assert.Equal(listText, File.ReadAllText(list));
+        }
+        finally
+        {
+            update.StopTimeoutCheck();
+            StandIn.QuitRequested = false;
+            File.WriteAllText(list, listText);
+            GameCentreUpdate.m_strGameAssetPath = assetPath;
+            GameCentreUpdate.m_strServerGameVersion = serverText;
+            update.m_ServerResFileVersion.Clear();
+            update.m_LocalResVersion.Clear();
+            foreach (var kv in serverFiles) update.m_ServerResFileVersion.Add(kv.Key, kv.Value);
+            foreach (var kv in localFiles) update.m_LocalResVersion.Add(kv.Key, kv.Value);
+        }
     }
 
     [Fact]
