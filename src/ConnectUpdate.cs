@@ -201,8 +201,15 @@ public class ConnectUpdate
             if (!clientSocket.Connected)
                 return;
             // A receive can return fewer bytes than asked; lLen accumulates until both header
-            // bytes are in.
-            lLen += clientSocket.EndReceive(aResult);
+            // bytes are in. None means the server closed the link, and reading on would never end.
+            int nRead = clientSocket.EndReceive(aResult);
+            if (nRead == 0)
+            {
+                lLen = 0;
+                DisConnect();
+                return;
+            }
+            lLen += nRead;
 
             if (lLen == 2)
             {
@@ -239,7 +246,14 @@ public class ConnectUpdate
             if (!clientSocket.Connected)
                 return;
             SocketData state = asyncConnect.AsyncState as SocketData;
-            state.nowSize += clientSocket.EndReceive(asyncConnect);
+            int nRead = clientSocket.EndReceive(asyncConnect);
+            // None read while body bytes are still owed means the server closed the link.
+            if (nRead == 0 && state.nowSize < state.bodySize)
+            {
+                DisConnect();
+                return;
+            }
+            state.nowSize += nRead;
             // Partial reads are summed in nowSize; the body is parsed only when exactly bodySize
             // bytes are in.
             if (state.nowSize == state.bodySize)

@@ -87,6 +87,8 @@ public class MiniGameTests
         // one-place queue is taken, so a connect to it hangs.
         TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
         silent.Start();
+        TcpListener closer = new TcpListener(IPAddress.Loopback, 0);
+        closer.Start();
         Socket full = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
         full.Bind(new IPEndPoint(IPAddress.Loopback, 0));
         full.Listen(0);
@@ -104,6 +106,16 @@ public class MiniGameTests
             ConnectUpdate.Instance.ConnectUpdateServer("127.0.0.1", ((IPEndPoint)full.LocalEndPoint).Port, 1005, GameCentreUpdate.m_myPlatformID);
             Assert.True(scene.RunUntil(() => scene.Log.IndexOf("CheckConnect", mark) > 0, 3));
             Assert.Equal(2, scene.Log.Substring(mark).Split("BigVersion= -1  AssetsVersion= -1").Length - 1);
+
+            // A server that reads the request and closes the link ends it; it is not read on forever.
+            Thread.Sleep(100);
+            mark = scene.Log.Length;
+            ConnectUpdate.Instance.ConnectUpdateServer("127.0.0.1", ((IPEndPoint)closer.LocalEndpoint).Port, 1005, GameCentreUpdate.m_myPlatformID);
+            using (Socket accepted = closer.AcceptSocket())
+            {
+                accepted.Receive(new byte[256]);
+            }
+            Assert.True(SpinWait.SpinUntil(() => scene.Log.IndexOf("By ConnectedUpdate", mark) > 0, 1000));
         }
         finally
         {
@@ -112,6 +124,7 @@ public class MiniGameTests
             queued.Close();
             full.Close();
             silent.Stop();
+            closer.Stop();
             scene.RunUntil(() => false, 0.5f);
         }
     }
