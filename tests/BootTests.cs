@@ -63,6 +63,55 @@ public class BootTests
     }
 
     [Fact]
+    public void ASilentLinkAfterAnAnsweredCheckAndAHangingConnectEachEndInMinusOne()
+    {
+        // The boot's checks had answers. One listener takes the link and never answers; the other's
+        // one-place queue is taken, so a connect to it hangs.
+        TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+        silent.Start();
+        TcpListener closer = new TcpListener(IPAddress.Loopback, 0);
+        closer.Start();
+        Socket full = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+        full.Bind(new IPEndPoint(IPAddress.Loopback, 0));
+        full.Listen(0);
+        TcpClient queued = new TcpClient();
+        queued.Connect((IPEndPoint)full.LocalEndPoint);
+        int mark = scene.Log.Length;
+        try
+        {
+            Time.timeScale = 10;
+            GameResUpdate.m_nDownLoadingGameID = 5;
+            ConnectUpdate.Instance._bGameResUpdate = true;
+            ConnectUpdate.Instance.ConnectUpdateServer("127.0.0.1", ((IPEndPoint)silent.LocalEndpoint).Port, 1005, GameCentreUpdate.m_myPlatformID);
+            Assert.True(scene.RunUntil(() => scene.Log.IndexOf("HeadTimeOut", mark) > 0, 3));
+            ConnectUpdate.Instance.DisConnect();
+            ConnectUpdate.Instance.ConnectUpdateServer("127.0.0.1", ((IPEndPoint)full.LocalEndPoint).Port, 1005, GameCentreUpdate.m_myPlatformID);
+            Assert.True(scene.RunUntil(() => scene.Log.IndexOf("CheckConnect", mark) > 0, 3));
+            Assert.Equal(2, scene.Log.Substring(mark).Split("BigVersion= -1  AssetsVersion= -1").Length - 1);
+
+            // A server that reads the request and closes the link ends it; it is not read on forever.
+            scene.RunUntil(() => false, 0.1f);
+            mark = scene.Log.Length;
+            ConnectUpdate.Instance.ConnectUpdateServer("127.0.0.1", ((IPEndPoint)closer.LocalEndpoint).Port, 1005, GameCentreUpdate.m_myPlatformID);
+            using (Socket accepted = closer.AcceptSocket())
+            {
+                accepted.Receive(new byte[256]);
+            }
+            Assert.True(scene.RunUntil(() => scene.Log.IndexOf("By ConnectedUpdate", mark) > 0, 1));
+        }
+        finally
+        {
+            Time.timeScale = 1;
+            ConnectUpdate.Instance.DisConnect();
+            queued.Close();
+            full.Close();
+            silent.Stop();
+            closer.Stop();
+            scene.RunUntil(() => false, 0.5f);
+        }
+    }
+
+    [Fact]
     public void WithoutTheVersionServerTheBootFallsBackAndStillStartsLua()
     {
         string root = Path.Combine(scene.Root, "fallback");
