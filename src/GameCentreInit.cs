@@ -221,7 +221,12 @@ public class GameCentreInit : MonoBehaviour
 
         StartCoroutine(DownLoad(fileUrl, delegate (WWW w)
         {
-            GameCentreUpdate.ReplaceLocalRes(file, w.bytes);
+            // A file that cannot be saved stops the copy as a failed read does.
+            if (!GameCentreUpdate.ReplaceLocalRes(file, w.bytes))
+            {
+                GameCentreUpdate.ShowErrByMessageBox("初始化拷贝运行文件失败!", true);
+                return;
+            }
             if (m_enAssetInitID == AssetInitID.AssetInitID_Hall)
             {
                 HotUpdateFileInfo info;
