@@ -191,6 +191,8 @@ public class ConnectUpdate
         {
             GameCentreUpdate.CheckVersion(-1, -1);
         }
+        // The silent link is dropped, so a later check connects again instead of being refused.
+        DisConnect();
         LogSystem.Log("HeadTimeOut 连接版本服务器超时！");
     }
 

@@ -66,7 +66,7 @@ public class BootTests
     public void ASilentLinkAfterAnAnsweredCheckAndAHangingConnectEachEndInMinusOne()
     {
         // The boot's checks had answers. One listener takes the link and never answers; the other's
-        // one-place queue is taken, so a connect to it hangs.
+        // one-place queue is taken, so a connect to it hangs. Each timeout frees the next check.
         TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
         silent.Start();
         TcpListener closer = new TcpListener(IPAddress.Loopback, 0);
@@ -84,7 +84,6 @@ public class BootTests
             ConnectUpdate.Instance._bGameResUpdate = true;
             ConnectUpdate.Instance.ConnectUpdateServer("127.0.0.1", ((IPEndPoint)silent.LocalEndpoint).Port, 1005, GameCentreUpdate.m_myPlatformID);
             Assert.True(scene.RunUntil(() => scene.Log.IndexOf("HeadTimeOut", mark) > 0, 3));
-            ConnectUpdate.Instance.DisConnect();
             ConnectUpdate.Instance.ConnectUpdateServer("127.0.0.1", ((IPEndPoint)full.LocalEndPoint).Port, 1005, GameCentreUpdate.m_myPlatformID);
             Assert.True(scene.RunUntil(() => scene.Log.IndexOf("CheckConnect", mark) > 0, 3));
             Assert.Equal(2, scene.Log.Substring(mark).Split("BigVersion= -1  AssetsVersion= -1").Length - 1);
