@@ -164,6 +164,7 @@ public class GameCentreInit : MonoBehaviour
             {
                 LogSystem.Log((int)m_enAssetInitID + "  GetManifestFileInAsset error:" + STREAMING_ASSETS_NAME + "\n" + wwwStreamingAssets.error);
                 GameCentreUpdate.ShowErrByMessageBox("获取安装包预置文件信息失败!", true);
+                wwwStreamingAssets.Dispose();
             }
             else
             {
@@ -220,7 +221,12 @@ public class GameCentreInit : MonoBehaviour
 
         StartCoroutine(DownLoad(fileUrl, delegate (WWW w)
         {
-            GameCentreUpdate.ReplaceLocalRes(file, w.bytes);
+            // A file that cannot be saved stops the copy as a failed read does.
+            if (!GameCentreUpdate.ReplaceLocalRes(file, w.bytes))
+            {
+                GameCentreUpdate.ShowErrByMessageBox("初始化拷贝运行文件失败!", true);
+                return;
+            }
             if (m_enAssetInitID == AssetInitID.AssetInitID_Hall)
             {
                 HotUpdateFileInfo info;

@@ -84,6 +84,40 @@ public class MiniGameTests
     }
 
     [Fact]
+    public void ALoadPastItsTimeoutStopsAndOneAlreadyLoadedIsNotFailedLater()
+    {
+        // Fifteen seconds of game time pass in one frame, before the loader's next step.
+        string manifest = AppConst.mLluaPath + "119/StreamingAssets";
+        int mark = scene.Log.Length;
+        try
+        {
+            Time.timeScale = 1000;
+            AssetsBundleControl.m_nGameID = 119;
+            AssetsBundleControl.m_bLoadGameAB = true;
+            StandIn.Step();
+            StandIn.Step();
+            StandIn.Step();
+            Assert.Equal(0, AssetsBundleControl.m_nGameID);
+            Assert.Empty(AssetsBundleControl.GameAssetsDic);
+            Assert.DoesNotContain("StartGame", scene.Log.Substring(mark));
+
+            GameCentreUpdate.ABC.GameABManiFest[manifest] = null;
+            AssetsBundleControl.m_nGameID = 119;
+            AssetsBundleControl.m_bLoadGameAB = true;
+            StandIn.Step();
+            StandIn.Step();
+            Assert.Equal(119, AssetsBundleControl.m_nGameID);
+            Assert.True(GameCentreUpdate.ABC.GameABManiFest.ContainsKey(manifest));
+        }
+        finally
+        {
+            Time.timeScale = 1;
+            GameCentreUpdate.ABC.GameABManiFest.Remove(manifest);
+            AssetsBundleControl.m_nGameID = 0;
+        }
+    }
+
+    [Fact]
     public void AUiRequestClearsTheQueueAndARepeatedBackgroundOneBecomesAUiOne()
     {
         try
