@@ -550,7 +550,7 @@ public class GameCentreUpdate : MonoBehaviour
             m_hotUpdateFileSizeCurrent += fileInfo2Update[m_curDownloadingfile];
             // A file unlike the list's MD5, or one that cannot be saved, stops the update before the
             // local list is written, so it is fetched again.
-            if (!IsServerMd5(m_curDownloadingfile, w.bytes) || !ReplaceLocalRes(m_curDownloadingfile /*localFileName*/, w.bytes))
+            if (!IsServerMd5(m_curDownloadingfile, w.bytes, m_ServerResFileVersion[m_curDownloadingfile].md5) || !ReplaceLocalRes(m_curDownloadingfile /*localFileName*/, w.bytes))
             {
                 ShowErrByMessageBox("更新资源失败!");
                 return;
@@ -648,10 +648,10 @@ public class GameCentreUpdate : MonoBehaviour
         return Path.GetFullPath(filePath).StartsWith(basePath, StringComparison.Ordinal);
     }
 
-    private bool IsServerMd5(string fileName, byte[] data)
+    public static bool IsServerMd5(string fileName, byte[] data, string serverMd5)
     {
         string md5 = BitConverter.ToString(new MD5CryptoServiceProvider().ComputeHash(data)).Replace("-", string.Empty);
-        if (md5.Equals(m_ServerResFileVersion[fileName].md5, StringComparison.OrdinalIgnoreCase))
+        if (md5.Equals(serverMd5, StringComparison.OrdinalIgnoreCase))
         {
             return true;
         }
@@ -792,7 +792,7 @@ public class GameCentreUpdate : MonoBehaviour
     {
         fileInfo2UpdateKeyList.RemoveAt(0);
         m_hotUpdateFileSizeCurrent += fileInfo2Update[m_curDownloadingfile];
-        if (!IsServerMd5(m_curDownloadingfile, w.bytes) || !ReplaceLocalRes(m_curDownloadingfile /*localFileName*/, w.bytes))
+        if (!IsServerMd5(m_curDownloadingfile, w.bytes, m_ServerResFileVersion[m_curDownloadingfile].md5) || !ReplaceLocalRes(m_curDownloadingfile /*localFileName*/, w.bytes))
         {
             ShowErrByMessageBox("更新资源失败!");
             return;

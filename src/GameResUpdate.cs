@@ -616,7 +616,7 @@ public class GameResUpdate : MonoBehaviour
                 {
                     return;
                 }
-                if (w.error != null)//下载失败，同超时处理
+                if (w.error != null || !GameCentreUpdate.IsServerMd5(m_curDownloadingfile, w.bytes, m_ServerResFileVersion[m_curDownloadingfile].md5))//下载失败或MD5不符，同超时处理
                 {
                     LogSystem.Log("DownLoadRes error:" + w.url + "\n" + w.error);
                     m_bTimeout = true;
@@ -700,7 +700,7 @@ public class GameResUpdate : MonoBehaviour
     private void OnResFileDownloaded(WWW w)
     {
         if (GameResUpdate.m_nDownLoadingGameID == 0 || m_bForceSopCurrent == true) return;
-        if (w.error != null)//下载失败，同超时处理
+        if (w.error != null || !GameCentreUpdate.IsServerMd5(m_curDownloadingfile, w.bytes, m_ServerResFileVersion[m_curDownloadingfile].md5))//下载失败或MD5不符，同超时处理
         {
             LogSystem.Log("DownLoadRes error:" + w.url + "\n" + w.error);
             m_bTimeout = true;

@@ -137,12 +137,12 @@ public class MiniGameTests
         }
     }
 
-    // Serves game g's update list naming one file of two bytes; gives back the list.
+    // Serves game g's update list naming one file of two bytes, "ok"; gives back the list.
     string Serve(int g, string assetsUrl, string file)
     {
         string dir = Path.Combine(scene.Root, "UpdateServer", g.ToString(), "Android");
         Directory.CreateDirectory(dir);
-        string list = "[Option]\r\nAssetsUrl=" + assetsUrl + "\r\nVersionUrl=\r\n[Assets]\r\n" + file + "=0,2\r\n";
+        string list = "[Option]\r\nAssetsUrl=" + assetsUrl + "\r\nVersionUrl=\r\n[Assets]\r\n" + file + "=444bcb3a3fcf8389296c49467f27e1d6,2\r\n";
         File.WriteAllText(Path.Combine(dir, "AssetsList_1.ini"), list);
         return list;
     }
@@ -177,7 +177,11 @@ public class MiniGameTests
         Assert.True(Update(43, 5));
         Assert.False(File.Exists(Path.Combine(game, "x.u3d")));
         Assert.False(File.Exists(Path.Combine(game, "AssetsList.ini")));
-        // Served now, but a folder stands where it is to be written.
+        // Served, but unlike its MD5: nothing is saved.
+        File.WriteAllText(Path.Combine(scene.Root, "UpdateServer", "43", "Android", "x_1.u3d"), "ko");
+        Assert.True(Update(43, 5));
+        Assert.False(File.Exists(Path.Combine(game, "x.u3d")));
+        // Served as listed, but a folder stands where it is to be written.
         File.WriteAllText(Path.Combine(scene.Root, "UpdateServer", "43", "Android", "x_1.u3d"), "ok");
         Directory.CreateDirectory(Path.Combine(game, "x.u3d"));
         Assert.True(Update(43, 5));
