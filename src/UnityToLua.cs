@@ -514,8 +514,14 @@ public class UnityToLua : MonoBehaviour
                     m_dictTicks[key].bExcuted = false;
                 }               
             }
-            catch
+            catch (Exception e)
             {
+                // A tick whose Lua call failed fires again unless it was once or is gone.
+                LogSystem.Log(e.ToString());
+                if (m_dictTicks.ContainsKey(key) && !m_dictTicks[key].bOnce)
+                    m_dictTicks[key].bExcuted = false;
+                else
+                    m_dictTicks.Remove(key);
             }  
         }      
     }
