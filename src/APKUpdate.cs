@@ -235,10 +235,10 @@ public class APKUpdate : MonoBehaviour
         {
             return string.Empty;
         }
-        string File = fileName;
-        int Lastdot = File.LastIndexOf('.');
+        string file = fileName;
+        int Lastdot = file.LastIndexOf('.');
         string txt = string.Format("_{0}", nVerNumber);
-        File = File.Insert(Lastdot, txt);
-        return File;
+        file = file.Insert(Lastdot, txt);
+        return file;
     }
 }

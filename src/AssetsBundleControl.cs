@@ -35,15 +35,13 @@ public class AssetsBundleControl : MonoBehaviour
     /// 获取游戏包路径
     public string GetGameAssetPath(int nGameId)
     {
-        string strAssetFilePath = AppConst.mLluaPath + nGameId.ToString() + "/";
-        return strAssetFilePath;
+        return AppConst.mLluaPath + nGameId.ToString() + "/";
     }
 
     #region 编辑器的判定都是在Windows平台下
     private bool IsInWindowsEditor()
     {
-        RuntimePlatform Plate = MethodLibrary.GetPlaform();
-        if (Plate == RuntimePlatform.WindowsEditor)
+        if (MethodLibrary.GetPlaform() == RuntimePlatform.WindowsEditor)
             return true;
 
         return false;

@@ -27,11 +27,9 @@ public class BYActivity : MonoBehaviour {
             if ( webView != null )
             {
                 webView.LoadURL(url);
-                Vector4 tempSize = new Vector4();
-                tempSize = rect;
                 // Example: a rect.x of 0.1 on a screen 1280 wide gives a left margin of 128
                 // pixels.
-                webView.SetMargins((int)(tempSize.x * ScreenWide.GetScreenWide().x), (int)(tempSize.y * ScreenWide.GetScreenWide().y), (int)(tempSize.z * ScreenWide.GetScreenWide().x), (int)(tempSize.w * ScreenWide.GetScreenWide().y));
+                webView.SetMargins((int)(rect.x * ScreenWide.GetScreenWide().x), (int)(rect.y * ScreenWide.GetScreenWide().y), (int)(rect.z * ScreenWide.GetScreenWide().x), (int)(rect.w * ScreenWide.GetScreenWide().y));
                 webView.SetVisibility(true);
                 webView.setCallback(m_callback);
             }

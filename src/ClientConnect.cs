@@ -43,7 +43,7 @@ public class ClientConnect
             ip = addrEntry.AddressList[0];
         }
 
-        IAsyncResult async = clientSocket.BeginConnect(ip, Port, new AsyncCallback(ConnectCallback), clientSocket);
+        clientSocket.BeginConnect(ip, Port, new AsyncCallback(ConnectCallback), clientSocket);
     }
 
     private void SendCallback(IAsyncResult asyncConnect)  //异步传输回调

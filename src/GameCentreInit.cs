@@ -229,8 +229,7 @@ public class GameCentreInit : MonoBehaviour
             }
             if (m_enAssetInitID == AssetInitID.AssetInitID_Hall)
             {
-                HotUpdateFileInfo info;
-                info = new HotUpdateFileInfo();
+                HotUpdateFileInfo info = new HotUpdateFileInfo();
 
                 info.md5 = GameCentreUpdate.GetFileMd5(GameCentreUpdate.m_strGameAssetPath + file);
                 // Only Hall files are recorded in the local version table. Dictionary.Add throws

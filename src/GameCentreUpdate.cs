@@ -661,7 +661,7 @@ public class GameCentreUpdate : MonoBehaviour
 
     public static string GetFileMd5(string file)
     {
-        FileStream get_file = new FileStream(@file, FileMode.Open);
+        FileStream get_file = new FileStream(file, FileMode.Open);
         MD5 get_md5 = new MD5CryptoServiceProvider();
         byte[] hash_byte = get_md5.ComputeHash(get_file);
         get_file.Close();
@@ -675,8 +675,8 @@ public class GameCentreUpdate : MonoBehaviour
 
     public static void DeleteLastAPK()
     {
-        DirectoryInfo Directory = new DirectoryInfo(m_strGameAssetPath);
-        FileInfo[] files = Directory.GetFiles();
+        DirectoryInfo dir = new DirectoryInfo(m_strGameAssetPath);
+        FileInfo[] files = dir.GetFiles();
         foreach (FileInfo f in files)
         {
             if (string.Compare(".apk", f.Extension) == 0)

@@ -104,8 +104,7 @@ public class GameResUpdate : MonoBehaviour
 	//游戏资源服务器的游戏id
 	private int GetUpdateServerResGameId()
 	{
-		int nResGameId = 1000 + m_nDownLoadingGameID;
-		return nResGameId;
+		return 1000 + m_nDownLoadingGameID;
 	}
 	
 	
@@ -244,8 +243,8 @@ public class GameResUpdate : MonoBehaviour
 		// 需要收到热更新回复之后才会改变
 		if( m_hotUpdateFileSizeSum > 0 && m_wwwHotDown != null)
 		{
-			float nTot = (float)(m_hotUpdateFileSizeCurrent + fileInfo2Update[m_curDownloadingfile] * m_wwwHotDown.progress);
-			float fP = nTot / m_hotUpdateFileSizeSum;
+			float fTot = m_hotUpdateFileSizeCurrent + fileInfo2Update[m_curDownloadingfile] * m_wwwHotDown.progress;
+			float fP = fTot / m_hotUpdateFileSizeSum;
 			//更新进度
 			GameResUpdate.m_fDownloadResProgress = fP;
 			if( GameResUpdate.m_bDownLoadingUI == true)
@@ -416,8 +415,7 @@ public class GameResUpdate : MonoBehaviour
 				foreach(FileInfo nextFile in fileInfo)
 				{
 					string md5 = GameCentreUpdate.GetFileMd5(nextFile.FullName);
-					HotUpdateFileInfo st;
-					st = default(HotUpdateFileInfo);
+					HotUpdateFileInfo st = default(HotUpdateFileInfo);
 					st.md5 = md5;
 					
 					m_LocalResVersion.Add(nextFile.Name,st);
@@ -485,14 +483,13 @@ public class GameResUpdate : MonoBehaviour
                 LogSystem.Log("ParseVersionFileInfo localFileName err:" + kv.Key);
                 continue;
             }
-			string localFileName = Path.GetExtension(kv.Key);
-			string fileNameStr = kv.Key.Substring(0,idx)+localFileName;
+			string extension = Path.GetExtension(kv.Key);
+			string localFileName = kv.Key.Substring(0,idx)+extension;
 			string[] itemSplit = kv.Value.Split(',');
 			
 			if(itemSplit != null && itemSplit.Length >= 2)
 			{
-				HotUpdateFileInfo st;
-				st = new HotUpdateFileInfo();
+				HotUpdateFileInfo st = new HotUpdateFileInfo();
 				st.md5 = itemSplit[0];
 				if (!string.IsNullOrEmpty(itemSplit[1]))
 				{
@@ -505,7 +502,7 @@ public class GameResUpdate : MonoBehaviour
 				}
             
 				st.downloadName = kv.Key;
-				dict.Add(fileNameStr, st);
+				dict.Add(localFileName, st);
 			}
 		}	
 	}

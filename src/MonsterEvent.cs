@@ -87,8 +87,7 @@ public class MonsterEvent : MonoBehaviour {
             entry = new EventTrigger.Entry();
             entry.eventID = EventTriggerType.PointerClick;
             entry.callback = new EventTrigger.TriggerEvent();
-            UnityEngine.Events.UnityAction<BaseEventData> callback = new UnityEngine.Events.UnityAction<BaseEventData>(OnPointerClick);
-            entry.callback.AddListener(callback);
+            entry.callback.AddListener(OnPointerClick);
             trigger.triggers.Add(entry);
         }
     }

@@ -35,8 +35,7 @@ public class OptionItem : MonoBehaviour
     /// </summary>
     static float CValue(float _value)
     {
-        float v = Mathf.Clamp(_value, 0, 1);
-       return v;
+        return Mathf.Clamp(_value, 0, 1);
     }
 
     /// <summary>
@@ -49,8 +48,7 @@ public class OptionItem : MonoBehaviour
         if (!string.IsNullOrEmpty(str))
         {
             Debug.Log("musicVolum=" + str);
-            float v = CValue(float.Parse(str));
-            return v;
+            return CValue(float.Parse(str));
         }
 
         return 0;
@@ -62,8 +60,7 @@ public class OptionItem : MonoBehaviour
         if (!string.IsNullOrEmpty(str))
         {
             Debug.Log("musicVolum=" + str);
-            float v = CValue(float.Parse(str));
-            return v;
+            return CValue(float.Parse(str));
         }
 
         return 0;

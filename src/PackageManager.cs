@@ -80,7 +80,7 @@ public class PackageManager : MonoBehaviour
             {
                 // Only an inactive copy whose name matches exactly is reused; a copy still showing
                 // is never handed out twice.
-                if (null != list_objlist[i] && list_objlist[i].name.Equals(_name) && !list_objlist[i].gameObject.activeInHierarchy && (bool)(list_objlist[i].gameObject))
+                if (null != list_objlist[i] && list_objlist[i].name.Equals(_name) && !list_objlist[i].gameObject.activeInHierarchy && list_objlist[i].gameObject)
                 {
                     return list_objlist[i];
                 }

@@ -25,7 +25,7 @@ public class SocketSend : MonoBehaviour
         sendHead.header.m_NodeType = Convert.ToByte(NODE_TYPE.NODE_TYPE_GS);
         sendHead.header.m_Reserve = 0;
         sendHead.header.m_NodeID = System.Convert.ToUInt32(nRoomId);
-        sendHead.tag = Convert.ToInt32(nMsg);
+        sendHead.tag = nMsg;
 
         SendPack(sendHead, BuYuLuaProtol.LuaSendData.buffer);
     }

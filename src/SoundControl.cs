@@ -196,8 +196,7 @@ public class SoundControl : MonoBehaviour
     /// <param name="_value">Value.</param>
     static float CValue(float _value)
     {
-        float v = Mathf.Clamp(_value, 0, 1);
-        return v;
+        return Mathf.Clamp(_value, 0, 1);
     }
 
 }

@@ -551,11 +551,11 @@ public class UnityToLua : MonoBehaviour
         }
         if (ClientConnect.Instance.clientSocket != null && ClientConnect.Instance.clientSocket.Connected )
         {
-            return (int)1;
+            return 1;
         }
         else
         {
-            return (int)0;
+            return 0;
         }
     }
 
@@ -576,8 +576,7 @@ public class UnityToLua : MonoBehaviour
 
     public static string GetMD5String(string str)
     {
-        string strResult = SocketSend.Md5Encrypt(str);
-        return strResult;
+        return SocketSend.Md5Encrypt(str);
     }
 
     public static string GetBasePath()
@@ -690,8 +689,7 @@ public class UnityToLua : MonoBehaviour
 
     public static bool IsDownLoadingGame(int nGameId)
     {
-        bool bBool = true;
-        bool bResult = (GameResUpdate.m_nDownLoadingGameID != nGameId) ? false : (GameResUpdate.m_bDownLoadingUI == bBool);
+        bool bResult = (GameResUpdate.m_nDownLoadingGameID != nGameId) ? false : GameResUpdate.m_bDownLoadingUI;
         LogSystem.Log("IsDownLoadingGame:" + bResult);
         return bResult;
     }
