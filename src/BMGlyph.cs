@@ -61,8 +61,8 @@ public class BMGlyph
     {
         // The right and bottom edges are taken before x and y move. Example: x=2, width=10,
         // xMin=4, xMax=9 gives x=4, width=8, offsetX+2; the edge 12 exceeds 9, so width becomes 5.
-        int xMax2 = x + width;
-        int yMax2 = y + height;
+        int right = x + width;
+        int bottom = y + height;
 
         if (x < xMin)
         {
@@ -80,7 +80,7 @@ public class BMGlyph
             offsetY += offset;
         }
 
-        if (xMax2 > xMax) width -= xMax2 - xMax;
-        if (yMax2 > yMax) height -= yMax2 - yMax;
+        if (right > xMax) width -= right - xMax;
+        if (bottom > yMax) height -= bottom - yMax;
     }
 }

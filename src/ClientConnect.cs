@@ -46,12 +46,12 @@ public class ClientConnect
         clientSocket.BeginConnect(ip, Port, new AsyncCallback(ConnectCallback), clientSocket);
     }
 
-    private void SendCallback(IAsyncResult asyncConnect)  //异步传输回调
+    private void SendCallback(IAsyncResult aResult)  //异步传输回调
     {
-        Socket clientsend = (Socket)asyncConnect.AsyncState;
+        Socket clientsend = (Socket)aResult.AsyncState;
         try
         {
-            clientsend.EndSend(asyncConnect);
+            clientsend.EndSend(aResult);
         }
         catch (Exception e)
         {
@@ -129,8 +129,8 @@ public class ClientConnect
     /// <summary>
     /// 异步接收包身数据
     /// </summary>
-    /// <param name="asyncConnect"></param>
-    void Receive(IAsyncResult asyncConnect)
+    /// <param name="aResult"></param>
+    void Receive(IAsyncResult aResult)
     {
         try
         {
@@ -138,8 +138,8 @@ public class ClientConnect
             {
                 return;
             }
-            SocketData r = (asyncConnect.AsyncState as SocketData);
-            int cnt = clientSocket.EndReceive(asyncConnect);
+            SocketData r = (aResult.AsyncState as SocketData);
+            int cnt = clientSocket.EndReceive(aResult);
             if (cnt == 0)
             {
                 DisConnect();

@@ -7,7 +7,7 @@ using Message;
 /// </summary>
 public class ClientObject : MonoBehaviour
 {
-    float speed = 0.2f;
+    float receiveTimer = 0.2f;
 
     void Awake()
     {
@@ -30,12 +30,12 @@ public class ClientObject : MonoBehaviour
     void Update()
     {
         // 调用服务器连接的接受数据方法
-        if (speed < 0)
+        if (receiveTimer < 0)
         {
-            speed = 0.2f;
+            receiveTimer = 0.2f;
             SocketReceive.UpdateDo();
         }
-        speed -= Time.deltaTime;
+        receiveTimer -= Time.deltaTime;
         TimeControl.TC.UpdateTick();
     }
 

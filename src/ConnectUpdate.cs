@@ -318,7 +318,7 @@ public class ConnectUpdate
             stTemp.lPlatform = _lPlatform;
             // The two-byte length prefix must come before the struct bytes.
             byte[] LenData = BitConverter.GetBytes(FullVersionLen);
-            byte[] SendStruct = MakeHeader(stTemp);
+            byte[] SendStruct = StructToBytes(stTemp);
             var newdata = LenData.Concat(SendStruct).ToArray();
             clientSocket.BeginSend(newdata, 0, newdata.Length, SocketFlags.None, SendCallback, clientSocket);
         }
@@ -351,7 +351,7 @@ public class ConnectUpdate
     /// Copies the struct's raw memory into a byte array, so field layout and byte order are exactly
     /// those in memory.
     /// </summary>
-    private static unsafe byte[] MakeHeader(ReqFullVersion head)
+    private static unsafe byte[] StructToBytes(ReqFullVersion head)
     {
         byte[] arr = new byte[sizeof(ReqFullVersion)];
         fixed (byte* p = arr)

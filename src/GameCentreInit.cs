@@ -199,13 +199,13 @@ public class GameCentreInit : MonoBehaviour
                 wwwStreamingAssets.Dispose();
                 wwwStreamingAssets = null;
 
-                CopyOneHallFile();
+                CopyOneAssetFile();
             }
 
         }
     }
 
-    void CopyOneHallFile()
+    void CopyOneAssetFile()
     {
 
         if (m_assetFileList2Copy.Count == 0)
@@ -242,7 +242,7 @@ public class GameCentreInit : MonoBehaviour
             // with a base of 0.5, a share of 0.5, and 3 of 4 files done, this gives 0.875.
             GameCentreUpdate.SetHallProgress(m_CurAssetIDProgress + m_ProgressPerGame * ((float)(m_assetFile2CopyCount - m_assetFileList2Copy.Count) / m_assetFile2CopyCount));
 
-            CopyOneHallFile();
+            CopyOneAssetFile();
 
         }));
     }

@@ -48,7 +48,7 @@ print('5555555555555')
 	}
 	
 
-	public static void Decoude()
+	public static void Decode()
 	{
 		UnityToLua.luaMgr.CallLuaFunction ("decoder",BuYuLuaProtol.LuaGetData);
 	}

@@ -9,18 +9,18 @@ public class LuaProtolWrap
     {				
 		LuaMethod[] regs= new LuaMethod[]    
 		{			    
-			new LuaMethod("New", _CreateTestProtol),
+			new LuaMethod("New", _CreateBuYuLuaProtol),
 			new LuaMethod("GetClassType", GetClassType),     
 		};
 
 		LuaField[] fields = new LuaField[]
 		{
-			new LuaField("LuaSendData", get_data, set_data),
+			new LuaField("LuaSendData", get_LuaSendData, set_LuaSendData),
 		};
 
 		LuaField[] fields1 = new LuaField[]
 		{
-			new LuaField("LuaGetData", get_data2, set_data2),
+			new LuaField("LuaGetData", get_LuaGetData, set_LuaGetData),
 		};
 		LuaScriptMgr.RegisterLib(L, "BuYuLuaProtol", typeof(BuYuLuaProtol), regs,  fields, null);
 
@@ -28,7 +28,7 @@ public class LuaProtolWrap
     }
 	
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
-	static int _CreateTestProtol(IntPtr L)
+	static int _CreateBuYuLuaProtol(IntPtr L)
 	{
 		LuaDLL.luaL_error(L, "BuYuLuaProtol class does not have a constructor function");
 		return 0;
@@ -42,14 +42,14 @@ public class LuaProtolWrap
 	}
 	
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
-	static int get_data(IntPtr L)
+	static int get_LuaSendData(IntPtr L)
 	{
 		LuaScriptMgr.Push(L, BuYuLuaProtol.LuaSendData);
 		return 1;
 	}
 	
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
-	static int set_data(IntPtr L)
+	static int set_LuaSendData(IntPtr L)
 	{
 		BuYuLuaProtol.LuaSendData = LuaScriptMgr.GetStringBuffer(L, 3);
 		return 0;
@@ -57,14 +57,14 @@ public class LuaProtolWrap
 
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
-	static int get_data2(IntPtr L)
+	static int get_LuaGetData(IntPtr L)
 	{
 		LuaScriptMgr.Push(L, BuYuLuaProtol.LuaGetData);
 		return 1;
 	}
 
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
-	static int set_data2(IntPtr L)
+	static int set_LuaGetData(IntPtr L)
 	{
 		BuYuLuaProtol.LuaGetData = LuaScriptMgr.GetStringBuffer(L, 3);
 		return 0;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 public class SocketReceive
 {
-    private static List<byte[]> BYTES = new List<byte[]>();
+    private static List<byte[]> receivedPackets = new List<byte[]>();
 
     //用于分包！！！
     private static unsafe int headLength = sizeof(HEAD_BASE);
@@ -17,23 +17,23 @@ public class SocketReceive
 
     public static void GetDataFromSever(byte[] data)//系统方法
     {
-        lock (BYTES)
+        lock (receivedPackets)
         {
-            BYTES.Add(data);
+            receivedPackets.Add(data);
         }
     }
 
     public static void UpdateDo()//系统方法
     {
-        lock (BYTES)
+        lock (receivedPackets)
         {
-            if (BYTES.Count > 0)
+            if (receivedPackets.Count > 0)
             {
-                for (int i = 0; i < BYTES.Count; i++)
+                for (int i = 0; i < receivedPackets.Count; i++)
                 {
-                    DoDistribution(BYTES[i]);
+                    DoDistribution(receivedPackets[i]);
                 }
-                BYTES.Clear();
+                receivedPackets.Clear();
             }
         }
     }
@@ -53,14 +53,14 @@ public class SocketReceive
 
         Buffer.BlockCopy(data, 0, headData, 0, headData.Length);
 
-        HEAD_BASE abc = GetHead(headData);
+        HEAD_BASE head = GetHead(headData);
 
         object[] param;
 
-        switch (abc.nCommand)
+        switch (head.nCommand)
         {
             case SocketDefine.CMD_GS_HALL_GAMEDATA:
-                Debug.Log("recive a old message:" + abc.nCommand);
+                Debug.Log("recive a old message:" + head.nCommand);
                 break;
             case SocketDefine.CMD_GAME_DATA:
                 if (data.Length < nGDHLength)
@@ -95,7 +95,7 @@ public class SocketReceive
 
                 BuYuLuaProtol.LuaGetData.buffer = datasBuff;
 
-                param = new object[] { abc.nCommand, BuYuLuaProtol.LuaGetData };
+                param = new object[] { head.nCommand, BuYuLuaProtol.LuaGetData };
                 try
                 {
                     UnityToLua.CallLua("ServerPack", param);//调用Lua方法，传输进去的参数是type,数据体类型为table

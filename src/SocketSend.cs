@@ -41,8 +41,8 @@ public class SocketSend : MonoBehaviour
         byte[] headPack = MakeHeader(head);
         byte[] len = BitConverter.GetBytes(headPack.Length + BODY.Length);
         //将头部byte[]数组和身体byte[]数组拼装起来
-        byte[] SendPack = Enumerable.ToArray(Enumerable.Concat(len, Enumerable.Concat(headPack, BODY)));
-        ClientConnect.Instance.SendData(SendPack);
+        byte[] packet = Enumerable.ToArray(Enumerable.Concat(len, Enumerable.Concat(headPack, BODY)));
+        ClientConnect.Instance.SendData(packet);
     }
 
     /// <summary>
@@ -57,8 +57,8 @@ public class SocketSend : MonoBehaviour
 
         byte[] len = BitConverter.GetBytes(headPack.Length + BODY.Length);
         //将头部byte[]数组和身体byte[]数组拼装起来
-        byte[] SendPack = Enumerable.ToArray(Enumerable.Concat(len, Enumerable.Concat(headPack, BODY)));
-        ClientConnect.Instance.SendData(SendPack);
+        byte[] packet = Enumerable.ToArray(Enumerable.Concat(len, Enumerable.Concat(headPack, BODY)));
+        ClientConnect.Instance.SendData(packet);
     }
 
    

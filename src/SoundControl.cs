@@ -92,12 +92,12 @@ public class SoundControl : MonoBehaviour
             soundVolume = CValue(float.Parse(str));
         }
 
-        string str1 = PlayerPrefs.GetString(musicSaveName);
-        if (!string.IsNullOrEmpty(str1))
+        string musicStr = PlayerPrefs.GetString(musicSaveName);
+        if (!string.IsNullOrEmpty(musicStr))
         {
-            Debug.Log("musicVolum=" + str1);
+            Debug.Log("musicVolum=" + musicStr);
 
-            musicVolume = CValue(float.Parse(str1));
+            musicVolume = CValue(float.Parse(musicStr));
 
             SetBackMusicVolume(musicVolume);
         }

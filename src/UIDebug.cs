@@ -26,7 +26,7 @@ public class UIDeBug : MonoBehaviour
     static bool show = false;
 
     static bool canGetMes = false;
-    static int numcunt = 0;
+    static int logCount = 0;
     float timeleft = 0;
     float accum = 0;
     float frames = 0;
@@ -68,15 +68,15 @@ public class UIDeBug : MonoBehaviour
         System.Diagnostics.StackTrace t = new System.Diagnostics.StackTrace(1, true);
         suffix = "\n" + t.GetFrame(0).GetFileName() + ":" + t.GetFrame(0).GetFileLineNumber();
 
-        numcunt++;
+        logCount++;
         // Alternates yellow and cyan so adjacent entries can be told apart; the reset keeps the
         // counter small.
-        if (numcunt % 2 == 0)
+        if (logCount % 2 == 0)
         {
             logStr = System.DateTime.Now.ToString("HH:mm:ss.fff") + "=><color=#ffff00>" + str + suffix + "</color>\n" + logStr;
-            if (numcunt > 1000)
+            if (logCount > 1000)
             {
-                numcunt = 0;
+                logCount = 0;
             }
         }
         else

@@ -16,7 +16,7 @@ public class UnityToLua : MonoBehaviour
     public static bool m_gInGame = false;       //是否在游戏中
     public static LuaScriptMgr luaMgr = null;
     private static Dictionary<int, stTickInfo> m_dictTicks = new Dictionary<int, stTickInfo>();
-    private static List<stURLInfo> m_dictURLS = new List<stURLInfo>();
+    private static List<stURLInfo> m_listURLS = new List<stURLInfo>();
     public static Dictionary<int, Vector2> m_gameScale = new Dictionary<int, Vector2>();   //游戏canvasScaler
     public static readonly string DEFAULT_AD_PIC_FILE = "/adv.jpg";
     public static bool m_bForceDisconnected = false;    // 是否已经断线
@@ -177,13 +177,13 @@ public class UnityToLua : MonoBehaviour
             }
         }
 
-        if (m_dictURLS.Count > 0)
+        if (m_listURLS.Count > 0)
         {
-            for(int i = 0; i < m_dictURLS.Count; i++)
+            for(int i = 0; i < m_listURLS.Count; i++)
             {
-                StartCoroutine(AskUrl(m_dictURLS[i]));        
+                StartCoroutine(AskUrl(m_listURLS[i]));        
             }
-            m_dictURLS.Clear();
+            m_listURLS.Clear();
         }
     }
 
@@ -885,7 +885,7 @@ public class UnityToLua : MonoBehaviour
         stInfo.TextureObj = _textureObj;
         stInfo.DownloadPath = _downloadPath;
 
-        m_dictURLS.Add(stInfo);
+        m_listURLS.Add(stInfo);
     }
 
     IEnumerator AskUrl(stURLInfo st)
@@ -949,19 +949,19 @@ public class UnityToLua : MonoBehaviour
     {
         if (UrlProgress.Count > 0)
         {
-            int nShow = -1;
+            int nIndex = -1;
             for (int i = 0; i < UrlProgress.Count; i++)
             {
                 if (sUrl.Equals(UrlProgress[i].url))
                 {
                     UrlProgress[i].Dispose();
-                    nShow = i;
+                    nIndex = i;
                     break;
                 }
             }
-            if (nShow >= 0)
+            if (nIndex >= 0)
             {
-                UrlProgress.RemoveAt(nShow);
+                UrlProgress.RemoveAt(nIndex);
                 return true;
             }
         }

@@ -15,9 +15,9 @@ public class Waiting : MonoBehaviour {
 	}
 
 
-    public static void WaitStatus(bool T)
+    public static void WaitStatus(bool show)
     {
-        if (T)
+        if (show)
         {
             if (tager != null)
             {

@@ -24,15 +24,15 @@ public class WebLoad : MonoBehaviour
 
 
         m_callback = new WebViewCallback();
-        WebViewBehavior map = GetComponent<WebViewBehavior>();
-        if (map != null)
+        WebViewBehavior webView = GetComponent<WebViewBehavior>();
+        if (webView != null)
         {
-            map.LoadURL(url);
-            Vector2 scaleWight = ScreenWide.GetScreenWide();
-            // The margins are multiplied by the screen scale factor.
-            map.SetMargins((int)(rect.x * scaleWight.x), (int)(rect.y * scaleWight.y), (int)(rect.z * scaleWight.x), (int)(rect.w * scaleWight.y));
-            map.SetVisibility(true);
-            map.setCallback(m_callback);
+            webView.LoadURL(url);
+            Vector2 screenSize = ScreenWide.GetScreenWide();
+            // The margins are fractions of the screen size in pixels.
+            webView.SetMargins((int)(rect.x * screenSize.x), (int)(rect.y * screenSize.y), (int)(rect.z * screenSize.x), (int)(rect.w * screenSize.y));
+            webView.SetVisibility(true);
+            webView.setCallback(m_callback);
 
         }
     }

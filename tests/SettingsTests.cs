@@ -324,10 +324,10 @@ public class SettingsTests
             Assert.True(Time.time - start >= 2);
             Assert.Null(Lua("return decoder"));
 
-            // Decoude hands LuaGetData's bytes to Lua's decoder (here the test's own).
+            // Decode hands LuaGetData's bytes to Lua's decoder (here the test's own).
             Lua("function decoder(s) decoded = s end");
             BuYuLuaProtol.LuaGetData = new LuaStringBuffer(new byte[] { 1, 0, 2 });
-            LuaProtobufTest.Decoude();
+            LuaProtobufTest.Decode();
             Assert.Equal("1,0,2", Lua("return table.concat({decoded:byte(1, -1)}, ',')"));
         }
         finally
