@@ -66,7 +66,7 @@ public class ClientConnect
         {
             clientconnect.EndConnect(asyncConnect);
             UIDeBug.Log("服务器连接成功！");
-            clientSocket.BeginReceive(headData, 0, headData.Length, 0, new AsyncCallback(RecvHeader), clientSocket);
+            clientSocket.BeginReceive(headData, 0, headData.Length, SocketFlags.None, new AsyncCallback(RecvHeader), clientSocket);
             UnityToLua.CallLua("OnConnected");
         }
         catch (Exception e)
@@ -112,11 +112,11 @@ public class ClientConnect
                 r.bodyData = new byte[Math.Min(bodySize, RecvChunkSize)];
 
                 // 开始接受包身
-                clientSocket.BeginReceive(r.bodyData, 0, r.bodyData.Length, 0, new AsyncCallback(Receive), r);
+                clientSocket.BeginReceive(r.bodyData, 0, r.bodyData.Length, SocketFlags.None, new AsyncCallback(Receive), r);
             }
             else
             {
-                clientSocket.BeginReceive(headData, lLen, headData.Length - lLen, 0, new AsyncCallback(RecvHeader), clientSocket);
+                clientSocket.BeginReceive(headData, lLen, headData.Length - lLen, SocketFlags.None, new AsyncCallback(RecvHeader), clientSocket);
             }
         }
         catch (Exception e)
@@ -157,7 +157,7 @@ public class ClientConnect
                     SocketReceive.GetDataFromSever(data);
                 }
                 // 开始接受新包
-                clientSocket.BeginReceive(headData, 0, 4, 0, new AsyncCallback(RecvHeader), clientSocket);
+                clientSocket.BeginReceive(headData, 0, 4, SocketFlags.None, new AsyncCallback(RecvHeader), clientSocket);
             }
             else
             {
@@ -166,7 +166,7 @@ public class ClientConnect
                     int newSize = (int)Math.Min((long)r.bodySize, (long)r.bodyData.Length * 2);
                     Array.Resize(ref r.bodyData, newSize);
                 }
-                clientSocket.BeginReceive(r.bodyData, r.nowSize, r.bodyData.Length - r.nowSize, 0, new AsyncCallback(Receive), r);
+                clientSocket.BeginReceive(r.bodyData, r.nowSize, r.bodyData.Length - r.nowSize, SocketFlags.None, new AsyncCallback(Receive), r);
             }
         }
         catch (Exception e)
