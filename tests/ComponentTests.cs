@@ -17,13 +17,13 @@ public class ComponentTests : System.IDisposable
     public ComponentTests(SceneFixture scene)
     {
         this.scene = scene;
-        UnityToLua.luaMgr.DoString("calls = '' t9 = {} " + Handlers + "t9[n] = _G[n] _G[n] = function(...) local a = {n, ...} "
+        UnityToLua.luaMgr.DoString("calls = '' savedHandlers = {} " + Handlers + "savedHandlers[n] = _G[n] _G[n] = function(...) local a = {n, ...} "
             + "for i, v in ipairs(a) do a[i] = type(v) == 'userdata' and v.name or tostring(v) end calls = calls .. table.concat(a, ' ') .. ';' end end");
     }
 
     public void Dispose()
     {
-        UnityToLua.luaMgr.DoString(Handlers + "_G[n] = t9[n] end");
+        UnityToLua.luaMgr.DoString(Handlers + "_G[n] = savedHandlers[n] end");
         Time.timeScale = 1;
         StandIn.SetMousePosition(Vector3.zero);
         foreach (GameObject go in made)
@@ -82,7 +82,7 @@ public class ComponentTests : System.IDisposable
         turn.tagetRotation = new Vector3(0, 0, 90);
         scale.Speed = pos.Speed = rot.Speed = curves.Speed = once.Speed = turn.Speed = 2;
 
-        AnimPlay fx = Off<AnimPlay>("fx9");
+        AnimPlay fx = Off<AnimPlay>("fx");
         GameObject spark = Make("spark", parent: fx.transform);
         spark.AddComponent<ParticleSystem>();
         fx.particals = new[] { fx.gameObject.AddComponent<ParticleSystem>() };
@@ -140,8 +140,8 @@ public class ComponentTests : System.IDisposable
         fx.gameObject.SetActive(false);
         fx.gameObject.SetActive(true);
         Assert.True(spark.GetComponent<ParticleSystem>().isPlaying && fx.animations[0].isPlaying);
-        Assert.Equal(2, Regex.Matches(scene.Log, "AudioSource fx9 plays boom").Count);
-        Assert.Equal(2, Regex.Matches(scene.Log, "Animator fx9 plays state burst").Count);
+        Assert.Equal(2, Regex.Matches(scene.Log, "AudioSource fx plays boom").Count);
+        Assert.Equal(2, Regex.Matches(scene.Log, "Animator fx plays state burst").Count);
     }
 
     FishAction Fish(string id, float x, float z)
@@ -174,8 +174,8 @@ public class ComponentTests : System.IDisposable
         leaving.moveSpeed = 600;
         leaving.rotateSpeed = 100;
         leaving.tagerRotation = new Vector3(0, 90, 0);
-        File.WriteAllText(Path.Combine(scene.Root, "Assets", "Resources", "t9fish.prefab"), "2: RectTransform Collider FishAction\n2/body: Animator(parameterNames=die:Bool)\n");
-        FishAction dying = ((GameObject)Object.Instantiate(Resources.Load("t9fish"))).GetComponent<FishAction>();
+        File.WriteAllText(Path.Combine(scene.Root, "Assets", "Resources", "testfish.prefab"), "2: RectTransform Collider FishAction\n2/body: Animator(parameterNames=die:Bool)\n");
+        FishAction dying = ((GameObject)Object.Instantiate(Resources.Load("testfish"))).GetComponent<FishAction>();
         made.Add(dying.gameObject);
         dying.name = "2";
 
@@ -275,7 +275,7 @@ public class ComponentTests : System.IDisposable
     [Fact]
     public void CarouselShowsAWindowAroundThePickAndLayoutHelpersFollow()
     {
-        string pics = Path.Combine(scene.Root, "t9pics");
+        string pics = Path.Combine(scene.Root, "pics");
         File.WriteAllText(pics, "=== assets/pics/ball_0.png\n=== assets/pics/ball_3.png\n");
         AssetsBundleControl.GameAssetsDic["pics"] = AssetBundle.LoadFromFile(pics);
         GameObject root = Make("carousel");

@@ -75,8 +75,8 @@ public class LuaBridgeTests
         Assert.NotSame(a, Lua("return Unity_CreatResouce('bhall/Item', L, V(0,0,0), V(1,1,1), V(0,0,0))"));
         // A parent under panel_center, used here, goes with the game switch; the game makes it anew.
         Transform center = GameObject.Find("UIS/Canvas/Panel/panel_center").transform;
-        new GameObject("p15").transform.SetParent(center);
-        Lua("Unity_CreatResouce('bhall/Item', 'UIS/Canvas/Panel/panel_center/p15', V(0,0,0), V(1,1,1), V(0,0,0))");
+        new GameObject("cachedParent").transform.SetParent(center);
+        Lua("Unity_CreatResouce('bhall/Item', 'UIS/Canvas/Panel/panel_center/cachedParent', V(0,0,0), V(1,1,1), V(0,0,0))");
 
         // A game (117 takes "x,y,z" strings) entered as InitGameLua does, on its own Lua.
         Lua("function RecordAccountData() Unity_Log('RecordAccountData hall') end");
@@ -92,9 +92,9 @@ public class LuaBridgeTests
         Assert.NotNull(GameObject.Find("UIS/Canvas/Panel/PACKAGE/Shell"));
         GameObject item = (GameObject)Lua("return Unity_CreatResouce('Item', 'UIS/Canvas/Panel/panel_right', '1,2,3', '2,2,2', '0,0,0')");
         Assert.Equal(new Vector3(1, 2, 3), item.GetComponent<RectTransform>().anchoredPosition3D);
-        GameObject p15 = new GameObject("p15");
-        p15.transform.SetParent(center);
-        Assert.Same(p15.transform, ((GameObject)Lua("return Unity_CreatResouce('Shell', 'UIS/Canvas/Panel/panel_center/p15', '0,0,0', '1,1,1', '0,0,0')")).transform.parent);
+        GameObject cachedParent = new GameObject("cachedParent");
+        cachedParent.transform.SetParent(center);
+        Assert.Same(cachedParent.transform, ((GameObject)Lua("return Unity_CreatResouce('Shell', 'UIS/Canvas/Panel/panel_center/cachedParent', '0,0,0', '1,1,1', '0,0,0')")).transform.parent);
         Assert.NotNull(Lua("return Unity_LoadResouce('bgame/icon')"));
         Assert.IsType<Sprite>(Lua("return Unity_LoadResouceBySprite('bgame/icon')"));
         Assert.True((bool)Lua("return Unity_IsInGame()"));
