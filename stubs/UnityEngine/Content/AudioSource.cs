@@ -21,10 +21,6 @@ namespace UnityEngine
             set { m_Volume = Math.Clamp(value, 0f, 1f); }
         }
 
-        public bool isPlaying
-        {
-            get { return m_Playing; }
-        }
 
         public void Play()
         {

@@ -44,9 +44,6 @@ namespace UnityEngine
         public readonly int minLines;
         public readonly int maxLines;
 
-        public TextAreaAttribute() : this(3, 3)
-        {
-        }
 
         public TextAreaAttribute(int minLines, int maxLines)
         {

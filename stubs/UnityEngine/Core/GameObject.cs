@@ -183,30 +183,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T[] GetComponentsInChildren<T>()
-        {
-            return GetComponentsInChildren<T>(false);
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
-        {
-            List<T> found = new List<T>();
-            CollectInChildren(found, includeInactive);
-            return found.ToArray();
-        }
-
-        void CollectInChildren<T>(List<T> found, bool includeInactive)
-        {
-            if (!includeInactive && !ActiveTree)
-            {
-                return;
-            }
-            found.AddRange(GetComponents<T>());
-            foreach (Transform child in m_Transform.m_Children)
-            {
-                child.m_GameObject.CollectInChildren(found, includeInactive);
-            }
-        }
 
         // This object, then its ancestors; only active objects count.
         public T GetComponentInParent<T>()

@@ -30,10 +30,6 @@ namespace UnityEngine
             CoreScene.StopCoroutines(this, co => co.m_MethodName == methodName);
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            CoreScene.StopCoroutines(this, co => co.m_Routine == routine);
-        }
 
         public void StopCoroutine(Coroutine routine)
         {

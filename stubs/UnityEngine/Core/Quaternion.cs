@@ -105,10 +105,6 @@ namespace UnityEngine
             return m > 0f ? new Quaternion(r.x / m, r.y / m, r.z / m, r.w / m) : identity;
         }
 
-        public static Quaternion LookRotation(Vector3 forward)
-        {
-            return LookRotation(forward, Vector3.up);
-        }
 
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
         {

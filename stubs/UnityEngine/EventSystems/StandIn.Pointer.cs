@@ -17,15 +17,6 @@ namespace UnityEngine
             }
         }
 
-        public static void PointerDown(GameObject target)
-        {
-            Press(target);
-        }
-
-        public static void PointerUp(GameObject target)
-        {
-            Release(HandlerOf<IPointerDownHandler>(target) ?? HandlerOf<IPointerClickHandler>(target));
-        }
 
         // One drag step: the pointer moves by delta and the nearest drag handler gets it.
         public static void Drag(GameObject target, Vector2 delta)

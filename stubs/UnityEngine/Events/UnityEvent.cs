@@ -60,13 +60,8 @@ namespace UnityEngine.Events
             m_Calls.Add(call);
         }
 
-        // Removes every registration of the same target and method.
-        protected void RemoveCall(Delegate call)
-        {
-            m_Calls.RemoveAll(c => c.Equals(call));
-        }
 
-        // Listeners added or removed while the event runs take effect from the next Invoke.
+        // Listeners added while the event runs take effect from the next Invoke.
         protected Delegate[] Calls()
         {
             return m_Calls.ToArray();
@@ -81,10 +76,6 @@ namespace UnityEngine.Events
             AddCall(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            RemoveCall(call);
-        }
 
         public void Invoke()
         {
@@ -104,10 +95,6 @@ namespace UnityEngine.Events
             AddCall(call);
         }
 
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            RemoveCall(call);
-        }
 
         public void Invoke(T0 arg0)
         {

@@ -52,17 +52,6 @@ namespace UnityEngine.UI
         [SerializeField] private float m_Value;
         private SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public float minValue
-        {
-            get { return m_MinValue; }
-            set { m_MinValue = value; Set(m_Value); }
-        }
-
-        public float maxValue
-        {
-            get { return m_MaxValue; }
-            set { m_MaxValue = value; Set(m_Value); }
-        }
 
         // Clamped to minValue..maxValue; onValueChanged runs when the stored value changes.
         public float value

@@ -23,26 +23,6 @@ namespace UnityEngine.UI
             set { m_OnValueChanged = value; }
         }
 
-        public ToggleGroup group
-        {
-            get { return m_Group; }
-            set
-            {
-                if (m_Group != null)
-                {
-                    m_Group.UnregisterToggle(this);
-                }
-                m_Group = value;
-                if (m_Group != null && IsActive())
-                {
-                    m_Group.RegisterToggle(this);
-                    if (m_IsOn)
-                    {
-                        m_Group.NotifyToggleOn(this);
-                    }
-                }
-            }
-        }
 
         // Turning on turns the rest of the group off; the group's last toggle that is on will not
         // turn off unless the group allows it. onValueChanged runs when the state changes.
